@@ -55,9 +55,12 @@ namespace ZwRibbonControls
             group.parentUC = this;
             property.parentUC = this;
             WSTree.parentUC = this;
+            TowlineProperty.parentUC = this;
+            img.parentUC = this;
 
             ID_MainTree.SelectedNodeChangeEvent += new UCMenuTree.SelectedNodeChangeHandle(ID_MainTree_SelectedNodeChangeEvent);
             ID_Command.SelectedNodeChangeEvent += new UCCommand.SelectedNodeChangeHandle(ID_Command_SelectedNodeChangeEvent);
+            WSTree.SelectedNodeChangeEvent += new UCWSMenuTree.SelectedNodeChangeHandle(WSTree_SelectedNodeChangeEvent);
 
             ID_MainTree.Focus();
             this.Focus();
@@ -228,9 +231,10 @@ namespace ZwRibbonControls
 
             object o = item.Header;
             object companionItem = null;
-            // A node without a tree-item parent is a root node, and only root nodes use the
-            // TowlineProperty pane with the item's Tag.
-            if (parent == null)
+            // A node without a tree-item parent is a root node, and only root nodes (and the roots
+            // of partial files, whose Tag is their file) use the TowlineProperty pane with the
+            // item's Tag.
+            if (parent == null || item.Tag is ICUIFile)
             {
                 info.Visibility = Visibility.Hidden;
                 group.Visibility = Visibility.Hidden;
@@ -348,6 +352,39 @@ namespace ZwRibbonControls
                 img.Visibility = Visibility.Hidden;
                 TowlineProperty.Visibility = Visibility.Hidden;
                 WSTree.Visibility = Visibility.Hidden;
+            }
+        }
+
+        private void WSTree_SelectedNodeChangeEvent(object sender, ZwWpfEventArgs e)
+        {
+            // A node of the workspace contents tree shows its fields as a workspace focus does.
+            ZwTreeViewItem item = e.Data as ZwTreeViewItem;
+            if (item != null)
+            {
+                OnMessage(MsgType.ID_MSG_Focus_NaviBar_AllowChanged, item.Header, null);
+            }
+        }
+
+        /// <summary>
+        /// The Transfer toggle switches the file tree to trans mode (New, Open, Save and Save As
+        /// of a file on its own, starting with the main file) and back to the customize view.
+        /// </summary>
+        private void BtnTrans_Click(object sender, RoutedEventArgs e)
+        {
+            ZwCUIMainTree pMainTree = m_pMainTree as ZwCUIMainTree;
+            if (pMainTree == null)
+            {
+                return;
+            }
+            ID_MainTree.MainCuiFile = pMainTree.MainCuiFile;
+            ID_MainTree.BeInTrans = BtnTrans.IsChecked == true;
+            if (ID_MainTree.BeInTrans)
+            {
+                ID_MainTree.Refresh(pMainTree.MainCuiFile);
+            }
+            else
+            {
+                ID_MainTree.Refresh();
             }
         }
 

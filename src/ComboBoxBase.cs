@@ -194,11 +194,16 @@ namespace ZwRibbonControls
         }
 
         /// <summary>
-        /// Entry point from the message centre: wraps the three values in one message and hands it
-        /// to MessageProcudureEvent handlers.
+        /// Entry point from the message centre: MSG_Destroy goes to DestroyEvent; any other
+        /// message is wrapped with its two values and handed to MessageProcudureEvent handlers.
         /// </summary>
         public virtual void OnMessage(MsgType nId, object wParam, object lParam)
         {
+            if (nId == MsgType.MSG_Destroy)
+            {
+                this.OnDestroy(new ZwWpfEventArgs(null));
+                return;
+            }
             ZwWpfMessage message = new ZwWpfMessage
             {
                 type = nId,

@@ -491,6 +491,7 @@ namespace ZwRibbonControls
         {
             // The controls unsubscribe before the lists are cleared, because once cleared they can
             // no longer be reached.
+            DestroyControls();
             UnRegMessage();
             m_ComboBoxControls.Clear();
             m_ListControls.Clear();
@@ -541,6 +542,7 @@ namespace ZwRibbonControls
                 _ribbon.QuickAccessToolBar.Items.Clear();
             // The quick access toolbar and the tabs are cleared before the menu rebuilds them, so
             // switching workspaces does not leave the old workspace's tabs behind.
+            UnInitControls();
             Ribbon.Items.Clear();
             rMenu = pCurSpace.GetRibbonMenu();
            (rMenu as ZwRibbonMenu)._ribbon = this._ribbon;
@@ -585,7 +587,7 @@ namespace ZwRibbonControls
             if (Ribbon.Items.Count > 0 && Ribbon.SelectedIndex < 0)
                 Ribbon.SelectedIndex = 0;
             LoadAppPlusTab();
-            if (ZwUCHelp.m_ProdType != DestType.Unknown)
+            if (ZwUCHelp.m_ProdType != ProdType.Unknown)
             {
                 this.SetProductType(ZwUCHelp.m_ProdType);
             }

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
-using ZWSoft.Controls.ZwRibbon;
+using EvnoTec.Controls.ZwRibbon;
 using ZwRibbonBase;
 using Microsoft.Win32;
 using System.Windows.Threading;
@@ -15,10 +15,8 @@ using ZwRibbonSupport;
 using ZwRibbonControls;
 using CppInteropWrapper;
 using System.Drawing.Imaging;
-using ZwRibbonControlsLibrary;
 using System.Text.RegularExpressions;
 using System.Windows.Documents;
-using ZwManagedCustomizationSupport;
 
 
 namespace ZwRibbonControls

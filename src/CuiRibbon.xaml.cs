@@ -11,8 +11,7 @@ using System.Windows.Media.Animation;
 using ZwRibbonBase;
 using ZwRibbonSupport;
 
-using ZWSoft.Controls.ZwRibbon;
-using ZWSoft.Resources;
+using EvnoTec.Controls.ZwRibbon;
 
 namespace ZwRibbonControls
 {

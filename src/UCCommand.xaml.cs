@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using ZwRibbonBase;
-using ZwRibbonControls.Properties;
 using Microsoft.Win32;
 using System.Windows.Input;
 using ZwRibbonSupport;
@@ -496,6 +495,13 @@ namespace ZwRibbonControls
             get { return m_cmds; }
         }
         /// <summary>
+        /// The file new commands go into: the one INIT_RIBBON chose, else the first file listed.
+        /// </summary>
+        internal ZwCUIFile CurrentCuiFile
+        {
+            get { return (m_pCurFile ?? (m_Files == null ? null : m_Files.Keys.FirstOrDefault())) as ZwCUIFile; }
+        }
+        /// <summary>
         /// Rebuilds all command data from the given files; with null, the list stays empty.
         /// </summary>
         public void SetCUIFiles(Dictionary<ICUIFile, string> CUIFiles)
@@ -534,9 +540,10 @@ namespace ZwRibbonControls
                     }
                 }
             }
-            // Setting index 0 raises the combo handler if the index was different; the loop below
-            // then adds the full sorted list either way.
+            // Setting index 0 raises the combo handler if the index was different; the list is
+            // then cleared and the loop below adds the full sorted list either way.
             CmbCmd.SelectedIndex = 0;
+            LstCommand.Items.Clear();
 
 
             var ordered = (from m in m_dicMenuItem orderby m.Value.Macro.Name.sText select m);
@@ -586,6 +593,7 @@ namespace ZwRibbonControls
                 }
             }
             CmbCmd.SelectedIndex = 0;
+            LstCommand.Items.Clear();
 
             var ordered = (from m in m_dicMenuItem orderby m.Value.Macro.Name.sText select m);
 
@@ -649,6 +657,104 @@ namespace ZwRibbonControls
             }
         }
         #endregion
+
+        /// <summary>
+        /// Drop side of the drag above: adds a command button for m (a RibbonControl whose Id is
+        /// the control's id for a "CustomControl" macro) to the dropped-on panel, row, row panel
+        /// or quick access toolbar, or after the dropped-on element of a row, marks the file
+        /// changed and rebuilds the panel preview. Returns the new element, or null if the target
+        /// takes no command.
+        /// </summary>
+        public static ZwRibbonElement DropMacro(ZwMenuMacro m, object targetHeader)
+        {
+            if (m == null || m.Macro == null)
+                return null;
+            bool bControl = string.Compare(m.Macro.type, "CustomControl", true) == 0;
+            ZwRibbonElement target = targetHeader is ZwRibbonPanelSource ? (targetHeader as ZwRibbonPanelSource).Row1 : targetHeader as ZwRibbonElement;
+            ZwQuickAccessToolbar qat = targetHeader as ZwQuickAccessToolbar;
+            ZwRibbonElement el;
+            List<ZwRibbonElement> lst;
+            int nPos;
+            if (qat != null && !bControl)
+            {
+                el = new ZwQuickAccessToolbarStandardItem2();
+                lst = qat.SubElements;
+                nPos = lst.Count;
+            }
+            else if (target != null && !(target is ZwQuickAccessToolbarStandardItem))
+            {
+                el = new ZwRibbonElement();
+                bool bRow = string.Compare(target.CtrName, "RibbonRow", true) == 0 || string.Compare(target.CtrName, "RibbonRowPanel", true) == 0;
+                if (!bRow && target.Parent == null)
+                    return null;
+                el.Parent = bRow ? target : target.Parent;
+                lst = el.Parent.SubElements;
+                nPos = bRow ? lst.Count : lst.IndexOf(target) + 1;
+            }
+            else
+                return null;
+            if (bControl)
+            {
+                el.CtrName = "RibbonControl";
+                el.Attrs["Id"] = m.Macro.Command;
+            }
+            else
+            {
+                el.CtrName = "RibbonCommandButton";
+                el.Attrs["Id"] = "RibbonCommandButton";
+                el.Attrs["MenuMacroID"] = m.UID;
+                el.Attrs["ButtonStyle"] = qat != null ? "SmallWithoutText" : "LargeWithText";
+                el.Attrs["LargeImage"] = m.Macro.sLargeImage;
+                el.Attrs["SmallImage"] = m.Macro.sSmallImage;
+            }
+            el.Attrs["UID"] = "RCB_" + Guid.NewGuid().ToString("N").ToUpper();
+            el.Attrs["Text"] = m.ToString();
+            el.CmdName = m.ToString();
+            el.m_pCuiFile = qat != null ? qat.m_pCuiFile : target.m_pCuiFile;
+            lst.Insert(nPos, el);
+            if (el.m_pCuiFile != null)
+                el.m_pCuiFile.SetModified();
+            ZwWpfHelp.m_MsgCenter.SendMessage(null, null, MsgType.CurrentRibbonElementIDChanged, el, null);
+            return el;
+        }
+
+        /// <summary>
+        /// Drop handler for an item of the main tree: adds the dragged command there (DropMacro)
+        /// and shows the new element as a selected child of the row or toolbar item that holds it.
+        /// </summary>
+        public static void DropOnTreeItem(ZwTreeViewItem item, DragEventArgs e)
+        {
+            ZwMenuMacro m = e.Data.GetData(typeof(ZwMenuMacro)) as ZwMenuMacro;
+            if (m == null || item.IsReadOnly || item.Node == null)
+                return;
+            ZwRibbonElement el = DropMacro(m, item.Header);
+            if (el == null)
+                return;
+            e.Handled = true;
+            // The holder is the row (Row1 below a panel) or toolbar item, or the dropped-on
+            // element's parent item, where the new element follows it.
+            ZwTreeViewItem holder = item;
+            int nPos = -1;
+            if (item.Header is ZwRibbonPanelSource)
+                holder = item.Items.OfType<ZwTreeViewItem>().FirstOrDefault(s => s.Header == el.Parent);
+            else if (el.Parent != null && el.Parent != item.Header)
+            {
+                holder = item.Parent as ZwTreeViewItem;
+                nPos = holder == null ? -1 : holder.Items.IndexOf(item) + 1;
+            }
+            if (holder == null || holder.Node == null)
+                return;
+            if (nPos < 0)
+                nPos = holder.Items.Count;
+            ZwTreeNode node = new ZwTreeNode(el, holder.Node);
+            holder.Node.GetSubNode().Insert(Math.Min(nPos, holder.Node.GetSubNode().Count), node);
+            ZwTreeViewItem child = new ZwTreeViewItem();
+            child.IsReadOnly = holder.IsReadOnly;
+            holder.Items.Insert(nPos, child);
+            child.Init(node);
+            holder.IsExpanded = true;
+            child.IsSelected = true;
+        }
 
         MenuItem m_newMenuItem = null;
         void ListBoxItem_Loaded(object sender, RoutedEventArgs e)
@@ -750,7 +856,7 @@ namespace ZwRibbonControls
             if(LstCommand.SelectedItem != null)
             {
                 ZwMenuMacro zmc = LstCommand.SelectedItem as ZwMenuMacro;
-                zmc.Macro.Name.sText = (sender as TextBox).Text;
+                zmc.UpdateField("Name", (sender as TextBox).Text);
             }
             
             
@@ -807,7 +913,7 @@ namespace ZwRibbonControls
             if (viz != null)
             {
                 ZwMenuMacro zmc = viz.Content as ZwMenuMacro;
-                zmc.Macro.Name.sText = (sender as TextBox).Text;
+                zmc.UpdateField("Name", (sender as TextBox).Text);
             }
 
             
@@ -883,11 +989,15 @@ namespace ZwRibbonControls
                         // If the removed item was the last one, focus moves to the new last item:
                         // with 5 items, removing index 4 focuses index 3.
                         int nIndex = LstCommand.Items.IndexOf(mac);
-                        LstCommand.Items.RemoveAt(nIndex);
+                        if (nIndex >= 0)
+                            LstCommand.Items.RemoveAt(nIndex);
                         if (nIndex >= LstCommand.Items.Count)
                             nIndex = LstCommand.Items.Count - 1;
-                        (LstCommand.ItemContainerGenerator.ContainerFromIndex(nIndex) as ListBoxItem).Focus();
-                        LstCommand.ScrollIntoView(LstCommand.Items[nIndex]);
+                        if (nIndex >= 0)
+                        {
+                            (LstCommand.ItemContainerGenerator.ContainerFromIndex(nIndex) as ListBoxItem)?.Focus();
+                            LstCommand.ScrollIntoView(LstCommand.Items[nIndex]);
+                        }
                         // The macro is also dropped from the UID map, so filters that rebuild from
                         // this map no longer show it.
                         m_dicMenuItem.Remove((wParam as ZwMenuMacro).UID);
@@ -1169,12 +1279,12 @@ namespace ZwRibbonControls
                     break;
                 case MsgType.UPDATE_ICON_LARGEICON://同步命令列表的图片信息
                     {
-                        if (wParam == null && !(wParam is ZwMenuMacro))
+                        if (wParam == null || !(wParam is ZwMenuMacro))
                             return;
 
                         ZwMenuMacro mac = wParam as ZwMenuMacro;
                         var ws = LstCommand.Items.Cast<ZwMenuMacro>();
-                        ZwMenuMacro aim = ws.First(s => { return string.Compare(mac.UID, s.UID, true) == 0; });
+                        ZwMenuMacro aim = ws.FirstOrDefault(s => { return string.Compare(mac.UID, s.UID, true) == 0; });
                         if (aim == null)
                         {
                             break;

@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 
 using ZwRibbonBase;
-using ZwRibbonControlsLibrary;
 using ZwRibbonSupport;
 
 namespace ZwRibbonControls
@@ -574,7 +573,7 @@ namespace ZwRibbonControls
                 }
             }
             // Rebuilding the combo selects index 0, which raises SelectionChanged. In normal mode
-            // that runs case 1 and rebuilds the tree again without the enterprise file.
+            // that runs case 0 and rebuilds the tree again with the enterprise and partial files.
             this.InitCmbCuiFile();
         }
         private void SetFile(ICUIFile pFile)
@@ -690,10 +689,11 @@ namespace ZwRibbonControls
         private void AddNode(ZwTreeViewItem pParent, INode pNode)
         {
             // A node that already has a tree item is reused as it is, and its read-only flag is
-            // not changed.
+            // not changed. Init builds the whole subtree, so the item is often already here.
             if (null != pNode.GetEntityNode())
             {
-                pParent.Items.Add(pNode.GetEntityNode() as ZwTreeViewItem);
+                if (!pParent.Items.Contains(pNode.GetEntityNode()))
+                    pParent.Items.Add(pNode.GetEntityNode() as ZwTreeViewItem);
                 return;
             }
             ZwTreeViewItem WndNode = new ZwTreeViewItem();
@@ -711,7 +711,11 @@ namespace ZwRibbonControls
             // The combo entry shows the resource text followed by the main file name in
             // parentheses, for example "text(abc)".
             string sMassage = string.Format(sInfo + "({0})", ((m_pMainTree as ZwCUIMainTree).MainCuiFile as ZwCadCUIFile).MenuFileName);
+            // nIndex 0 (main, enterprise and partial files) comes first and is the one selected;
+            // nIndex 3 ("load file...") stays last, where loaded files are inserted in front of it.
+            CmbCuiFileAddItem(0, string.Format(ZwWpfHelp.m_ResCenter.GetResource("ID_RB3783", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), ((m_pMainTree as ZwCUIMainTree).MainCuiFile as ZwCadCUIFile).MenuFileName), null);
             CmbCuiFileAddItem(1, sMassage, (m_pMainTree as ZwCUIMainTree).MainCuiFile);
+            CmbCuiFileAddItem(3, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3534", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
             CmbCuiFile.SelectedIndex = 0;
         }
         private void InitCmbCuiFile2()

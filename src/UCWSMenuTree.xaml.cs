@@ -7,7 +7,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using ZwRibbonBase;
 using System.Windows.Controls.Ribbon;
-using ZwRibbonControlsLibrary;
 using ZwRibbonSupport;
 
 namespace ZwRibbonControls

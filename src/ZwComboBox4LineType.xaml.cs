@@ -18,6 +18,7 @@ namespace ZwRibbonControls
         public ZwComboBox4LineType()
         {
             this.InitializeComponent();
+            this.BtnName = "Other...";
         }
 
         /// <summary>

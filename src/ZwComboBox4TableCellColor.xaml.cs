@@ -28,8 +28,15 @@ namespace ZwRibbonControls
             set { SetValue(BtnNameProperty, value); }
         }
 
+        /// <summary>
+        /// The button under the list closes it and hands the selected colour to the owner
+        /// through DataUpdateEvent, as ZwComboBox4LineType does for its edit button.
+        /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            IsDropDownOpen = false;
+            RaiseEvent(EnumEvent.DataUpdateEvent, new ZwWpfEventArgs(SelectedItem));
+            e.Handled = true;
         }
 
         public ZwComboBox4TableCellColor()

@@ -114,10 +114,14 @@ namespace ZwRibbonControls
         void ZwPropertyInfoComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ZwPropertyInfo Info = m_value as ZwPropertyInfo;
-            // A separator choice is not in the map, so Info.value is written back as it was.
+            // A separator choice ("Line" or "Spacer") is not in the map and is stored as it reads.
             if (m_ButtonStyleDic.ContainsKey(SelectedItem.ToString()))
             {
                 Info.value = m_ButtonStyleDic[SelectedItem.ToString()];
+            }
+            else
+            {
+                Info.value = SelectedItem.ToString();
             }
             m_pData.UpdateField(m_pName, Info.value);
         }
