@@ -109,27 +109,23 @@ namespace ZwRibbonControls
 
 		private void m_pop_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
+			this.Template = this.m_TNormal;
+			(this.Parent as FrameworkElement).Focus();
 			Point pt = Mouse.GetPosition(this);
 			// Rows are taken as 22 units high; a click outside that area keeps the previous
 			// nIndex, yet bSetCurIndex is still set, so closing reselects the old index.
-			if (pt.X > 0 && pt.X < this.ActualWidth && pt.Y > 0 && pt.Y < 22 * this.Items.Count)
+			if (pt.X > 0 && pt.X < this.Width && pt.Y > 0 && pt.Y < 22 * this.Items.Count)
 			{
 				// For example, a click at Y = 50 gives 50 / 22 = 2, the third item.
 				this.nIndex = (int)pt.Y / 22;
 			}
 			this.bSetCurIndex = true;
-			// The index is set before the popup leaves the tree with the template, and closing
-			// it applies the index.
-			this.Template = this.m_TNormal;
-			(this.Parent as FrameworkElement).Focus();
-			m_pop.IsOpen = false;
 			e.Handled = true;
 
 		}
 		private void m_pop_MouseLeave(object sender, MouseEventArgs e)
 		{
 			this.Template = this.m_TNormal;
-			m_pop.IsOpen = false;
 			(this.Parent as FrameworkElement).Focus();
 		}
 		private void m_pop_MouseMove(object sender, MouseEventArgs e)
@@ -154,7 +150,7 @@ namespace ZwRibbonControls
 				{
 					Point pt = Mouse.GetPosition(this);
 					//点击项的最大区域
-					if (pt.X > 0 && pt.X < this.ActualWidth && pt.Y > 0 && pt.Y < 22 * this.Items.Count)
+					if (pt.X > 0 && pt.X < this.Width && pt.Y > 0 && pt.Y < 22 * this.Items.Count)
 					{
 						this.nIndex = (int)pt.Y / 22;
 					}
