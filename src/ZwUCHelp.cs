@@ -1,12 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+using EvnoTec.Controls.ZwRibbon;
+using ZwRibbonBase;
+
 namespace ZwRibbonControls
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Windows;
-    using System.Windows.Input;
-    using EvnoTec.Controls.ZwRibbon;
-    using ZwRibbonBase;
-
     /// <summary>
     /// State and helpers shared by the ribbon and the Customize-User-Interface dialog.
     /// </summary>
