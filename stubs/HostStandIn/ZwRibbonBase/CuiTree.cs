@@ -401,7 +401,7 @@ namespace ZwRibbonBase
     /// <summary>
     /// The host's side of the customize dialog: saves the changed files and runs the
     /// customize-workspace mode, in which a ribbon tab chosen in the file tree joins or leaves
-    /// the workspace.
+    /// the workspace the contents tree shows.
     /// </summary>
     public class ZwCUIMsgHandler : IZwWpfMsg
     {
@@ -415,6 +415,7 @@ namespace ZwRibbonBase
             ZwWpfHelp.m_MsgCenter.SubscribeMsg(this, MsgType.ID_MSG_CUIProfileSave);
             ZwWpfHelp.m_MsgCenter.SubscribeMsg(this, MsgType.TYPE_CUSTOMIZE_WORKSPACE_CTRL);
             ZwWpfHelp.m_MsgCenter.SubscribeMsg(this, MsgType.TYPE_CUSTOMIZE_WORKSPACE_COMPLETE);
+            ZwWpfHelp.m_MsgCenter.SubscribeMsg(this, MsgType.SELECT_WORKSPACE_CHANGED);
             ZwWpfHelp.m_MsgCenter.SubscribeMsg(this, (MsgType)MsgDefine2.WPF_MSG_DEF_CUI_SELECTED_NODE_CHANGE);
         }
 
@@ -441,6 +442,14 @@ namespace ZwRibbonBase
             else if (nId == MsgType.TYPE_CUSTOMIZE_WORKSPACE_COMPLETE)
             {
                 m_CustomWS = null;
+            }
+            else if (nId == MsgType.SELECT_WORKSPACE_CHANGED)
+            {
+                // While customizing, the workspace changed is the one the contents tree shows.
+                if (m_CustomWS != null)
+                {
+                    m_CustomWS = wParam as ZwCUIWorkSpace;
+                }
             }
             else if (m_CustomWS != null)
             {

@@ -127,19 +127,21 @@ namespace ZwRibbonSupport
         private static readonly string[] m_ColorNames = { "ByBlock", "Red", "Yellow", "Green", "Cyan", "Blue", "Magenta", "White" };
 
         /// <summary>
-        /// Reads a colour as stored in the drawing: ByLayer, ByBlock, an index or "r,g,b".
+        /// Reads a colour as stored in the drawing: ByLayer, a name of ColorText ("Red", "Color 30"),
+        /// an index or "r,g,b".
         /// </summary>
         public static int ParseColor(string s)
         {
             if (string.Equals(s, "ByLayer", StringComparison.OrdinalIgnoreCase))
                 return 256;
-            if (string.Equals(s, "ByBlock", StringComparison.OrdinalIgnoreCase))
-                return 0;
+            int n = Array.FindIndex(m_ColorNames, c => string.Equals(c, s, StringComparison.OrdinalIgnoreCase));
+            if (n >= 0)
+                return n;
             string[] rgb = (s ?? "").Split(',');
-            int r, g, b, n;
+            int r, g, b;
             if (rgb.Length == 3 && int.TryParse(rgb[0], out r) && int.TryParse(rgb[1], out g) && int.TryParse(rgb[2], out b))
                 return 0x1000000 + (r << 16) + (g << 8) + b;
-            return int.TryParse(s, out n) ? n : 7;
+            return int.TryParse((s ?? "").Replace("Color ", ""), out n) ? n : 7;
         }
 
         public static string ColorText(int nColor)
