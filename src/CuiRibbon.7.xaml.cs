@@ -41,7 +41,7 @@ namespace ZwRibbonControls
                         SetApplicationMenuOnRibbonVisibleEvent(!(bool)wParam);
                     break;
                 case MsgType.Ribbon_Dwgname:
-                    SetChildTitle(wParam as string ?? string.Empty);
+                    SetChildTitle(wParam is string ? (string)wParam : string.Empty);
                     break;
                 case MsgType.Ribbon_CommandWillStart:
                 case MsgType.Ribbon_CommandEnded:

@@ -6,41 +6,22 @@ namespace ZwRibbonControls
 
     /// <summary>
     /// List sibling of ComboBoxBase: routes messages through the shared message centre and hands
-    /// each one to its owner through MessageProcudureEvent (MSG_Destroy through DestroyEvent).
+    /// each one to its owner through MessageProcudureEvent.
     /// </summary>
     public class ListBoxBase : ListBox, IZwWpfMsg
     {
         protected bool bCanSendMsg;
         protected List<MsgType> m_subMessages;
-        protected int iMinRegMessage;
-        protected int iMaxRegMessage;
         private CWpfMessageCenter m_MsgCenter;
 
         public delegate void MessageProcudureHandle(object sender, ZwWpfEventArgs e);
-        public delegate void DestroyHandle(object sender, ZwWpfEventArgs e);
 
         public event MessageProcudureHandle MessageProcudureEvent;
-        public event DestroyHandle DestroyEvent;
 
         public ListBoxBase()
         {
-            this.bCanSendMsg = true;
             this.m_subMessages = new List<MsgType>();
-            // Minus one on both bounds means no range, as in ComboBoxBase.
-            this.iMinRegMessage = -1;
-            this.iMaxRegMessage = -1;
             this.m_MsgCenter = ZwWpfHelp.m_MsgCenter;
-        }
-
-        public bool CanSendMsg
-        {
-            get { return this.bCanSendMsg; }
-            set { this.bCanSendMsg = value; }
-        }
-
-        public List<MsgType> SubMessages
-        {
-            get { return this.m_subMessages; }
         }
 
         public string strTag { get; set; }
@@ -50,25 +31,14 @@ namespace ZwRibbonControls
             this.m_subMessages.Add(msg);
         }
 
-        public void SetRegMessage(int iMin, int iMax)
-        {
-            this.iMinRegMessage = iMin;
-            this.iMaxRegMessage = iMax;
-        }
-
-        public void GetRegMessage(out int iMin, out int iMax)
-        {
-            iMin = this.iMinRegMessage;
-            iMax = this.iMaxRegMessage;
-        }
-
         public void ReRegistObject()
         {
             foreach (MsgType type in this.m_subMessages)
             {
                 ZwWpfHelp.m_MsgCenter.SubscribeMsg(this, type);
             }
-            ZwWpfHelp.m_MsgCenter.RegistObject(this, this.iMinRegMessage, this.iMaxRegMessage);
+            // Minus one on both bounds means no range, as in ComboBoxBase.
+            ZwWpfHelp.m_MsgCenter.RegistObject(this, -1, -1);
         }
 
         public void UnRegMessage()
@@ -82,14 +52,6 @@ namespace ZwRibbonControls
 
         public virtual void OnMessage(MsgType nId, object wParam, object lParam)
         {
-            if (nId == MsgType.MSG_Destroy)
-            {
-                if (this.DestroyEvent != null)
-                {
-                    this.DestroyEvent(this, new ZwWpfEventArgs(null));
-                }
-                return;
-            }
             ZwWpfMessage message = new ZwWpfMessage
             {
                 type = nId,

@@ -499,7 +499,7 @@ namespace ZwRibbonControls
         /// </summary>
         internal ZwCUIFile CurrentCuiFile
         {
-            get { return (m_pCurFile ?? (m_Files == null ? null : m_Files.Keys.FirstOrDefault())) as ZwCUIFile; }
+            get { return (m_pCurFile != null || m_Files == null ? m_pCurFile : m_Files.Keys.FirstOrDefault()) as ZwCUIFile; }
         }
         /// <summary>
         /// Rebuilds all command data from the given files; with null, the list stays empty.
@@ -746,7 +746,7 @@ namespace ZwRibbonControls
                 return;
             if (nPos < 0)
                 nPos = holder.Items.Count;
-            ZwTreeNode node = new ZwTreeNode(el, holder.Node);
+            ZwTreeNode node = new ZwTreeNode(el);
             holder.Node.GetSubNode().Insert(Math.Min(nPos, holder.Node.GetSubNode().Count), node);
             ZwTreeViewItem child = new ZwTreeViewItem();
             child.IsReadOnly = holder.IsReadOnly;
@@ -995,7 +995,9 @@ namespace ZwRibbonControls
                             nIndex = LstCommand.Items.Count - 1;
                         if (nIndex >= 0)
                         {
-                            (LstCommand.ItemContainerGenerator.ContainerFromIndex(nIndex) as ListBoxItem)?.Focus();
+                            ListBoxItem focusItem = LstCommand.ItemContainerGenerator.ContainerFromIndex(nIndex) as ListBoxItem;
+                            if (focusItem != null)
+                                focusItem.Focus();
                             LstCommand.ScrollIntoView(LstCommand.Items[nIndex]);
                         }
                         // The macro is also dropped from the UID map, so filters that rebuild from

@@ -107,15 +107,18 @@ namespace ZwRibbonControls
                 return null;
             }
             string sUid = ele.Attrs["MenuMacroID"].ToString();
-            foreach (List<ZwMacroGroup> list in groups ?? new List<List<ZwMacroGroup>>())
+            if (groups != null)
             {
-                foreach (ZwMacroGroup group in list)
+                foreach (List<ZwMacroGroup> list in groups)
                 {
-                    foreach (ZwMenuMacro mm in group.Macros)
+                    foreach (ZwMacroGroup group in list)
                     {
-                        if (string.Compare(sUid, mm.UID, true) == 0)
+                        foreach (ZwMenuMacro mm in group.Macros)
                         {
-                            return mm;
+                            if (string.Compare(sUid, mm.UID, true) == 0)
+                            {
+                                return mm;
+                            }
                         }
                     }
                 }

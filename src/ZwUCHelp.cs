@@ -51,7 +51,11 @@ namespace ZwRibbonControls
             FrameworkElement element = sender as FrameworkElement;
             if (element == null)
                 return;
-            CuiRibbon ribbon = (element as CuiRibbon) ?? ZwWpfHelp.FindVisualParent<CuiRibbon>(element) ?? CuiRibbon.cuiRibbon as CuiRibbon;
+            CuiRibbon ribbon = element as CuiRibbon;
+            if (ribbon == null)
+                ribbon = ZwWpfHelp.FindVisualParent<CuiRibbon>(element);
+            if (ribbon == null)
+                ribbon = CuiRibbon.cuiRibbon as CuiRibbon;
             if (ribbon == null)
                 return;
             ribbon.ShowContextMenu(element);

@@ -60,7 +60,8 @@ namespace CppInteropWrapper
         }
 
         /// <summary>
-        /// The ribbon's title-bar requests (CuiRibbon.EnumRibbonMsg) act on the host's main window.
+        /// The ribbon's title-bar requests (CuiRibbon.EnumRibbonMsg: 1 SysMax, 6 SysWindowMove)
+        /// act on the host's main window.
         /// </summary>
         public void SendRibbonMsg(int nMsg)
         {
@@ -68,27 +69,10 @@ namespace CppInteropWrapper
             Window wnd = Application.Current == null ? null : Application.Current.MainWindow;
             if (wnd == null)
                 return;
-            switch (nMsg)
-            {
-                case 0:
-                    wnd.WindowState = WindowState.Minimized;
-                    break;
-                case 1:
-                    wnd.WindowState = wnd.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
-                    break;
-                case 2:
-                    wnd.Close();
-                    break;
-                case 6:
-                    if (System.Windows.Input.Mouse.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
-                        wnd.DragMove();
-                    break;
-                case 7:
-                    wnd.WindowState = WindowState.Normal;
-                    break;
-                default:
-                    break;
-            }
+            if (nMsg == 1)
+                wnd.WindowState = wnd.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
+            else if (nMsg == 6 && System.Windows.Input.Mouse.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
+                wnd.DragMove();
         }
 
         /// <summary>

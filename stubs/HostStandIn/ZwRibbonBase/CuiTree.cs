@@ -13,7 +13,6 @@ namespace ZwRibbonBase
         void SetEntityNode(object item);
         object GetData();
         void SetData(object data);
-        INode GetParent();
     }
 
     public interface ICUIWorkSpace
@@ -37,13 +36,11 @@ namespace ZwRibbonBase
     {
         private object m_Data;
         private object m_Entity;
-        private INode m_Parent;
         private List<INode> m_SubNodes = new List<INode>();
 
-        public ZwTreeNode(object data, INode parent)
+        public ZwTreeNode(object data)
         {
             m_Data = data;
-            m_Parent = parent;
         }
 
         public List<INode> GetSubNode() { return m_SubNodes; }
@@ -51,11 +48,10 @@ namespace ZwRibbonBase
         public void SetEntityNode(object item) { m_Entity = item; }
         public object GetData() { return m_Data; }
         public void SetData(object data) { m_Data = data; }
-        public INode GetParent() { return m_Parent; }
 
         internal ZwTreeNode Add(object data)
         {
-            ZwTreeNode node = new ZwTreeNode(data, this);
+            ZwTreeNode node = new ZwTreeNode(data);
             m_SubNodes.Add(node);
             return node;
         }
@@ -109,7 +105,7 @@ namespace ZwRibbonBase
         public ICUIFile m_pFile;
         public int m_nKind;
 
-        public ZwRootNode(ICUIFile file, int kind) : base(file ?? (object)string.Empty, null)
+        public ZwRootNode(ICUIFile file, int kind) : base(file ?? (object)string.Empty)
         {
             m_pFile = file;
             m_nKind = kind;
@@ -308,7 +304,7 @@ namespace ZwRibbonBase
         public INode GetWSTreeNode(ICUIWorkSpace pWS)
         {
             ZwCUIWorkSpace ws = pWS as ZwCUIWorkSpace;
-            ZwTreeNode root = new ZwTreeNode(pWS, null);
+            ZwTreeNode root = new ZwTreeNode(pWS);
             if (ws == null)
             {
                 return root;

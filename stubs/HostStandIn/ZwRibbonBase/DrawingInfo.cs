@@ -49,7 +49,6 @@ namespace ZwRibbonBase
     public class LineTypeInfo
     {
         public string Name { get; set; }
-        public string Description { get; set; }
         public ImageSource Image { get; set; }
 
         // A line type read again from the drawing equals the one shown.
@@ -92,7 +91,6 @@ namespace ZwRibbonBase
     {
         public object ObjectId { get; set; }
         public string Name { get; set; }
-        public string FontName { get; set; }
         public ImageSource Image { get; set; }
 
         public override bool Equals(object obj)

@@ -65,7 +65,7 @@ namespace ZwRibbonSupport
 
         /// <summary>
         /// The commands the ribbon's own entries carry (ShadeModeCommand, sCmd, VIEWRES, UCS _P)
-        /// and the space switch change the drawing and send the message a host sends after them.
+        /// change the drawing and send the message a host sends after them.
         /// </summary>
         private static void Apply(string sCmd, string sArgs)
         {
@@ -100,15 +100,6 @@ namespace ZwRibbonSupport
                     {
                         ZwDrawing.Set("CurUcs", ZwUCSNet.m_Previous.Pop());
                         ZwDrawing.Send(MsgType.MSG_UCS_userset);
-                    }
-                    break;
-                case "TILEMODE":
-                    if (int.TryParse(sArgs, out n) && (n == 0 || n == 1))
-                    {
-                        ZwDrawing.Set("TileMode", n);
-                        ZwDrawing.Send(MsgType.MSG_Layer_ModifyLayer);
-                        ZwDrawing.Send(MsgType.MSG_View_pswitch);
-                        ZwDrawing.Send(MsgType.MSG_VP_temporaryop);
                     }
                     break;
                 case "QUIT":

@@ -166,7 +166,6 @@ namespace ZwRibbonSupport
             return new LineTypeInfo
             {
                 Name = ZwDrawing.Attr(el, "Name", ""),
-                Description = ZwDrawing.Attr(el, "Description", ""),
                 Image = ZwDrawing.LineImage(1, dashes)
             };
         }
@@ -292,7 +291,7 @@ namespace ZwRibbonSupport
         private static FontMetaInfo ToInfo(XElement el)
         {
             string sName = ZwDrawing.Attr(el, "Name", ""), sFont = ZwDrawing.Attr(el, "Font", "Arial");
-            return new FontMetaInfo { ObjectId = sName, Name = sName, FontName = sFont, Image = ZwDrawing.TextImage(sFont) };
+            return new FontMetaInfo { ObjectId = sName, Name = sName, Image = ZwDrawing.TextImage(sFont) };
         }
 
         public List<FontMetaInfo> GetAllTextStylesFromDb()
