@@ -30,6 +30,7 @@ namespace ZwRibbonControls
                 string sCurrentProfileName = pk.GetValue("") as string;//current Profile name
                 string sCurrentProfileKey = profileKey + "\\" + sCurrentProfileName + "\\Config";
                 Microsoft.Win32.RegistryKey ck = rk.OpenSubKey(sCurrentProfileKey);
+                pk.Close();
 
                 string[] names = ck.GetValueNames();
                 foreach (string item in names)
@@ -56,6 +57,7 @@ namespace ZwRibbonControls
                     else
                         continue;
                 }
+                ck.Close();
             }
             catch (System.Exception)
             {
@@ -100,6 +102,9 @@ namespace ZwRibbonControls
                     return;
                 foreach (XmlNode element in xRoot.ChildNodes)
                 {
+                    // Comments and other non-element nodes carry no tooltip.
+                    if (!(element is XmlElement))
+                        continue;
                     ZwExtendTooltip xTooltip = new ZwExtendTooltip();
                     // A missing attribute is read as an empty string. Nodes without a UID are
                     // stored under the empty key.
@@ -354,9 +359,9 @@ namespace ZwRibbonControls
             // wide.
             TitleRect.X = Ribbon.QuickAccessToolBar.ActualWidth + Ribbon.ApplicationMenu.ActualWidth;
             // Convert.ToInt32 rounds the width and height to whole pixels. If the ribbon is
-            // narrower than the offset plus 150, the width comes out negative and the Size
-            // constructor throws.
-            TitleRect.Size = new Size(Convert.ToInt32(this.ActualWidth - TitleRect.X - 150), Convert.ToInt32(Ribbon.QuickAccessToolBar.ActualHeight + 3));
+            // narrower than the offset plus 150, the width is held at 0 so the Size constructor
+            // does not throw.
+            TitleRect.Size = new Size(Math.Max(0, Convert.ToInt32(this.ActualWidth - TitleRect.X - 150)), Convert.ToInt32(Ribbon.QuickAccessToolBar.ActualHeight + 3));
             if (!TitleRect.Contains(pt))
             {
                 e.Handled = true;
@@ -382,7 +387,7 @@ namespace ZwRibbonControls
             // The hit area must match the one in CuiRibbon_MouseDoubleClick, or a drag and a
             // double click on the same spot would be treated differently.
             TitleRect.X = Ribbon.QuickAccessToolBar.ActualWidth + Ribbon.ApplicationMenu.ActualWidth;
-            TitleRect.Size = new Size(Convert.ToInt32(this.ActualWidth - TitleRect.X - 150), Convert.ToInt32(Ribbon.QuickAccessToolBar.ActualHeight + 3));
+            TitleRect.Size = new Size(Math.Max(0, Convert.ToInt32(this.ActualWidth - TitleRect.X - 150)), Convert.ToInt32(Ribbon.QuickAccessToolBar.ActualHeight + 3));
             if (!TitleRect.Contains(pt))
                 return;
             // Starting a window move is passed to the host, because the ribbon is not the window
@@ -620,6 +625,7 @@ namespace ZwRibbonControls
 
                     Stream ms = new MemoryStream();
                     ico.Save(ms);
+                    ms.Position = 0;
 
                     BitmapImage tmpBmpImg = new BitmapImage();
                     tmpBmpImg.BeginInit();

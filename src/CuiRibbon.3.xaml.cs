@@ -30,7 +30,7 @@ namespace ZwRibbonControls
         {
             // A command runs only for a non-empty Tag. The event is marked handled either way so
             // it does not bubble further.
-            if (!string.IsNullOrEmpty((sender as FrameworkElement).Tag.ToString()))
+            if (!string.IsNullOrEmpty(Convert.ToString((sender as FrameworkElement).Tag)))
                 ZwNetBase.ExecuteCommand((sender as FrameworkElement).Tag.ToString());
 
             e.Handled = true;
@@ -91,6 +91,8 @@ namespace ZwRibbonControls
                         sRValue = MSKey.GetValue(sValueName) as string;
                     }
                 }
+                MSKey.Close();
+                registKey.Close();
                 return sRValue;
             }
             catch (Exception ex)
@@ -110,6 +112,7 @@ namespace ZwRibbonControls
 
                 string sPathToSettings = sPath + "\\" + sNeedPathName + "\\CommonSettings";
                 Microsoft.Win32.RegistryKey MSKey = rootKey.OpenSubKey(sPathToSettings, true);
+                registKey.Close();
                 // Without a CommonSettings key the default folder is returned and nothing is
                 // written.
                 if (MSKey == null)
@@ -137,6 +140,7 @@ namespace ZwRibbonControls
                     MSKey.SetValue("AppPlusFile", sPath1, RegistryValueKind.String);
                     sRValue = sPath1;
                 }
+                MSKey.Close();
 
 
                 return sRValue;
@@ -161,6 +165,8 @@ namespace ZwRibbonControls
                 string sPathToSettings = sPath + "\\" + sNeedPathName + "\\Config";
                 RegistryKey MSKey = rootKey.OpenSubKey(sPathToSettings, true);
                 MSKey.SetValue(sID, sValue, RegistryValueKind.String);
+                MSKey.Close();
+                tmpKey.Close();
             }
             catch (Exception ex)
             {
@@ -185,6 +191,8 @@ namespace ZwRibbonControls
                     MSKey = rootKey.CreateSubKey(sPathToSettings);
                 }
                 MSKey.SetValue(sID, sValue, RegistryValueKind.String);
+                MSKey.Close();
+                tmpKey.Close();
             }
             catch (Exception ex)
             {
@@ -221,7 +229,7 @@ namespace ZwRibbonControls
                     else
                     {
                         if (ele != null)
-                            buttons.Add(ele as RibbonButton);
+                            buttons.Add(ele);
                     }
                 }
             }

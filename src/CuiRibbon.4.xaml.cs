@@ -56,14 +56,17 @@ namespace ZwRibbonControls
                     cmb.Items.Clear();
                     int curIndex = 0;
                     List<ZwWorkSpaceConfig> WSConfigList = mainTree.GetWSConfig();
-                    // With no configs the list stays cleared and CanSendMsg stays false.
+                    // With no configs the list stays cleared.
                     if (WSConfigList == null)
+                    {
+                        cmb.CanSendMsg = bCanSendMsg;
                         return;
+                    }
 
                     string curWorkSpaceName = (mainTree.GetCurrentWS() as ZwCUIWorkSpace).ToString();
                     foreach (ZwWorkSpaceConfig x in WSConfigList)
                     {
-                        int idx = 0;
+                        int idx = -1;
                         if (x.bDisplay)
                             idx = cmb.Items.Add(x);
                         // Workspace names are matched case-insensitively here and in
@@ -655,6 +658,11 @@ namespace ZwRibbonControls
         private void textstyle_DropDownOpened(object sender, EventArgs e)
         {
             ZwComboBox4Font cmb = sender as ZwComboBox4Font;
+            foreach (FontMetaInfo info in cmb.Items)
+            {
+                if (info != null)
+                    TextStyleNet.ReleaseBitmap(info);
+            }
             cmb.Items.Clear();
             // Loads every text style only while the list is open; an empty result leaves the list
             // empty.

@@ -697,10 +697,10 @@ namespace ZwRibbonControls
             foreach (UCSInfo item in li)
             {
                 i = UCSCombo.Items.Add(item);
-                if (j1 == -1)
+                if (j1 == -1 && curUcs != null)
                 {
                     // Names are compared case-insensitively, and only the first match is selected.
-                    // Without a match, j1 stays -1 and nothing is selected.
+                    // Without a match or a current UCS, j1 stays -1 and nothing is selected.
                     if (string.Compare(curUcs.szUcsName,item.szUcsName,true) == 0)
                     {
                         j1 = i;

@@ -256,6 +256,7 @@ namespace ZwRibbonControls
                 Microsoft.Win32.RegistryKey softWareKey = Microsoft.Win32.Registry.CurrentUser;
                 Microsoft.Win32.RegistryKey key = softWareKey.OpenSubKey(m_sRegistPath, true);
                 key.SetValue("RibbonCurrentTabID", sCurTabID);
+                key.Close();
             }
             catch (System.Exception) { }
         }
@@ -312,6 +313,8 @@ namespace ZwRibbonControls
                     }
                     key.SetValue("RibbonCurrentTabID", sCurTabID);
                 }
+                key.Close();
+                keyCuiRoot.Close();
                 if (string.IsNullOrEmpty(sRibbonTabID))
                 {
                     sCurTabID = tabList[0].Header.ToString();
