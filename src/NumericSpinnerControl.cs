@@ -171,18 +171,21 @@ namespace ZwRibbonControls
         }
 
         /// <summary>
-        /// Last committed text, starting as "1000". It is restored when the box is left empty.
+        /// Last committed text, starting as "1000". It is restored when the box is left empty or
+        /// holds no number, such as a lone decimal point.
         /// </summary>
         string PriviourValue = "1000";
         /// <summary>
-        /// Losing focus commits like Enter does. An empty box falls back to PriviourValue, then the
-        /// text is parsed into Value, KeyEnterEvent is raised and the text is remembered.
+        /// Losing focus commits like Enter does. A box without a number falls back to
+        /// PriviourValue, then the text is parsed into Value, KeyEnterEvent is raised and the text
+        /// is remembered.
         /// </summary>
         private void numericTextBox_IsKeyboardFocusWithinChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (!((bool)e.NewValue))
             {
-                if (string.IsNullOrEmpty(this.numericTextBox.Text))
+                double dValue;
+                if (!double.TryParse(this.numericTextBox.Text, out dValue))
                 {
                     this.numericTextBox.Text = PriviourValue;
                 }
@@ -199,7 +202,8 @@ namespace ZwRibbonControls
         {
             if (e.Key == Key.Return)
             {
-                if (string.IsNullOrEmpty(this.numericTextBox.Text))
+                double dValue;
+                if (!double.TryParse(this.numericTextBox.Text, out dValue))
                 {
                     this.numericTextBox.Text = PriviourValue;
                 }
@@ -279,8 +283,10 @@ namespace ZwRibbonControls
         /// checked here. Unparseable input has its inserted characters removed, with the caret left
         /// at the insertion point. Out-of-range input is replaced by the bound at Precision
         /// decimals. Example: with Maximum 100 and Precision 2, typing up to 150 gives "100.00"
-        /// with the caret at 3, the length of "150". The replacement text parses and sits in range,
-        /// so the nested TextChanged it raises changes nothing.
+        /// with the caret at 3, the length of "150". Input below Minimum is replaced only once it
+        /// is as long as Minimum's text, so with Minimum 10 the 5 of 50 can be typed; a shorter
+        /// value is raised to Minimum by Value's range when it is committed. The replacement text
+        /// parses and sits in range, so the nested TextChanged it raises changes nothing.
         /// </summary>
         private void numericTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -301,7 +307,7 @@ namespace ZwRibbonControls
                     inputContro.Text = Maximum.ToString("F" + this.Precision.ToString());
                     inputContro.Select(num.ToString().Length, 0);
                 }
-                else if (num < Minimum)
+                else if (num < Minimum && inputContro.Text.Length >= Minimum.ToString("F" + this.Precision.ToString()).Length)
                 {
                     inputContro.Text = Minimum.ToString("F" + this.Precision.ToString());
                     inputContro.Select(num.ToString().Length, 0);

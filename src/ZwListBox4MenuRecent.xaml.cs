@@ -503,8 +503,7 @@ namespace ZwRibbonControls
         /// <summary>
         /// Walks the containers in order. A row whose TxtItem text is not visible is treated as a
         /// heading, and only the rows after the clicked heading are shown or hidden, until the next
-        /// heading. Rows the generator has not realized have a null container, so the lookups below
-        /// would fail for them.
+        /// heading. Rows the generator has not realized have no container and are skipped.
         /// </summary>
         private void Refresh(Path source, bool bVisible)
         {
@@ -512,7 +511,11 @@ namespace ZwRibbonControls
             for (int i = 0; i < this.Items.Count; i++)
             {
                 ListBoxItem item = this.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
+                if (item == null)
+                    continue;
                 ContentPresenter myContentPresenter = FindVisualChild<ContentPresenter>(item);
+                if (myContentPresenter == null)
+                    continue;
                 DataTemplate myDataTemplate = myContentPresenter.ContentTemplate;
                 TextBlock txt = (TextBlock)myDataTemplate.FindName("TxtItem", myContentPresenter);
                 Path path = (Path)myDataTemplate.FindName("PathSep0", myContentPresenter);

@@ -53,7 +53,7 @@ namespace ZwRibbonControls
 		private void m_pop_Closed(object sender, EventArgs e)
 		{
 			// Only a click inside the popup or a SetPopupClose message while the button is down
-			// sets bSetCurIndex, so closing the popup any other way changes nothing.
+			// over an item sets bSetCurIndex, so closing the popup any other way changes nothing.
 			if (this.bSetCurIndex)
 			{
 				this.SelectedIndex = this.nIndex;
@@ -153,6 +153,7 @@ namespace ZwRibbonControls
 					if (pt.X > 0 && pt.X < this.Width && pt.Y > 0 && pt.Y < 22 * this.Items.Count)
 					{
 						this.nIndex = (int)pt.Y / 22;
+						this.bSetCurIndex = true;
 					}
 					m_pop.IsOpen = false;
 				}

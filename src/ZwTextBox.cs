@@ -40,8 +40,8 @@ namespace ZwRibbonControls
         }
 
         /// <summary>
-        /// Writes on every keystroke. Both skip checks compare without case, so a change in case
-        /// alone is never written.
+        /// Writes on every keystroke. Both skip checks compare with case, so a change in case
+        /// alone is written too.
         /// </summary>
         void ZwTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -55,7 +55,7 @@ namespace ZwRibbonControls
             {
                 return;
             }
-            if (Info.value != null && string.Compare(Info.value.ToString(), Text, true) == 0)
+            if (Info.value != null && string.Compare(Info.value.ToString(), Text, false) == 0)
             {
                 return;
             }
@@ -78,7 +78,7 @@ namespace ZwRibbonControls
             {
                 return;
             }
-            if (string.Compare(Info.value.ToString(), Text, true) == 0)
+            if (string.Compare(Info.value.ToString(), Text, false) == 0)
             {
                 return;
             }
