@@ -560,11 +560,13 @@ namespace ZwRibbonControls
             m_cmds.Clear();
             m_controlType.Clear();
             LstCommand.Items.Clear();
+            if (m_Files == null)
+                m_Files = new Dictionary<ICUIFile, string>();
             foreach (var key in m_Files)
             {
                 (key.Key as ZwCUIFile).UnInit();
             }
-            m_Files.Add(pNewFile, (pNewFile as ZwCUIFile).MenuFileName);
+            m_Files[pNewFile] = (pNewFile as ZwCUIFile).MenuFileName;
             if (m_Files == null)
                 return;
             
@@ -1149,7 +1151,7 @@ namespace ZwRibbonControls
                         int nIndex = LstCommand.Items.IndexOf(mac);
                         //左侧树重命名之后
                         var ws = LstCommand.Items.Cast<ZwMenuMacro>();
-                        ZwMenuMacro aim = ws.First(s => { return string.Compare(mac.UID, s.UID, true) == 0; });
+                        ZwMenuMacro aim = ws.FirstOrDefault(s => { return string.Compare(mac.UID, s.UID, true) == 0; });
                         if (aim != null)
                         {
                             ListBoxItem item = LstCommand.ItemContainerGenerator.ContainerFromItem(aim) as ListBoxItem;
@@ -1411,12 +1413,12 @@ namespace ZwRibbonControls
         /// </summary>
         void AddCuiFileMacros(ICUIFile pFile)
         {
-            // The list is replaced, not extended: after this call it holds only the macros of
-            // pFile, and it is left empty when pFile is null.
-            m_OtherCommands.Clear();
+            // Earlier macros of pFile are replaced and those of other files stay; a null pFile
+            // adds nothing.
             if (pFile == null)
                 return;
             ZwCadCUIFile cadFile = pFile as ZwCadCUIFile;
+            m_OtherCommands.RemoveAll(s => string.Compare(s.Macro.type, (cadFile as ZwCUIFile).MenuFileName, true) == 0);
             List<ZwMacroGroup> lstGroups = (cadFile as ZwCUIFile).m_MenuGroup.MacroGroup;
             foreach (ZwMacroGroup mGroup in lstGroups)
             {
@@ -1545,7 +1547,7 @@ namespace ZwRibbonControls
                 List<ZwMenuMacro> lstOther = new List<ZwMenuMacro>();
                 foreach (ZwMenuMacro macro in m_OtherCommands)
                 {
-                    if (!string.IsNullOrEmpty(macro.Macro.type) && string.Compare(macro.Macro.type, info.sName) == 0)
+                    if (!string.IsNullOrEmpty(macro.Macro.type) && string.Compare(macro.Macro.type, file, true) != 0)
                     {
                         lstOther.Add(macro);
                     }

@@ -305,13 +305,13 @@ namespace ZwRibbonControls
                 sfDlg.FileName = oldFileName;
                 if (sfDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    // Save As only goes ahead when a temp folder named after the menu file exists.
-                    // That is where SetNewFile creates new files (Path.GetTempPath), so in
-                    // practice only files made with New are written here.
+                    // A temp file is saved only when its temp folder named after the menu file
+                    // exists. That is where SetNewFile creates new files (Path.GetTempPath). A file
+                    // opened from disk is always saved.
                     string dirToDelete = System.IO.Path.GetTempPath() + (this.m_pCurOpenFile as ZwCadCUIFile).MenuFileName;
                     try
                     {
-                        if (System.IO.Directory.Exists(dirToDelete))
+                        if (!(this.m_pCurOpenFile as ZwCadCUIFile).m_bIsTempFile || System.IO.Directory.Exists(dirToDelete))
                         {
                             this.m_pCurOpenFile.Save(sfDlg.FileName);
                             ZwCadCUIFile partCuiFile = null;
@@ -341,8 +341,9 @@ namespace ZwRibbonControls
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MessageBox.Show(ex.Message);
                         return;
                     }
                 }
@@ -732,9 +733,10 @@ namespace ZwRibbonControls
             CmbCuiFileAddItem(2, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3785", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
             CmbCuiFileAddItem(3, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3786", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
             CmbCuiFileAddItem(4, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3585", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
-            // Setting index 0 raises SelectionChanged and runs whichever handler is attached for
-            // that entry.
-            CmbCuiFile.SelectedIndex = 0;
+            // With MainCuiFile set, index 0 is selected, which raises SelectionChanged and runs
+            // whichever handler is attached for that entry. Without it, index 0 is New, which
+            // would call back here, so the last entry (nIndex 4, which does nothing) is selected.
+            CmbCuiFile.SelectedIndex = null != MainCuiFile ? 0 : CmbCuiFile.Items.Count - 1;
         }
         private void CmbCuiFileAddItem(int i, string sName, ICUIFile pFile)
         {

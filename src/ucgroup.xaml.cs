@@ -456,13 +456,14 @@ namespace ZwRibbonControls {
                         cbbSource.Minimum = cmbTmp.Minimum;
                         cbbSource.Value = cmbTmp.Value;
                         cbbSource.Precision = cmbTmp.Precision;
+                    } else {
+                        cbbSource.Height = 20;
+                        cbbSource.Margin =new System.Windows.Thickness(4);
+                        cbbSource.Maximum = 20000;
+                        cbbSource.Minimum = 0;
+                        cbbSource.Value = 1000;
+                        cbbSource.Precision = 0;
                     }
-                    cbbSource.Height = 20;
-                    cbbSource.Margin =new System.Windows.Thickness(4);
-                    cbbSource.Maximum = 20000;
-                    cbbSource.Minimum = 0;
-                    cbbSource.Value = 1000;
-                    cbbSource.Precision = 0;
                     cbbSource.SetValue(Grid.ColumnProperty, 1);
                     grid.Children.Add(cbbSource);
                     cbbSource.Width = string.IsNullOrEmpty(sMinWidth) ? 150 : Convert.ToInt32(sMinWidth);
