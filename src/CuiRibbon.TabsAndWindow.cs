@@ -566,7 +566,7 @@ namespace ZwRibbonControls
                 Ribbon.Title = m_sMainTitle + " - [" + sTitle + "]";
             }
 
-            string strTitle = ((object)Ribbon.Title).ToString();
+            string strTitle = Ribbon.Title.ToString();
             double dWidth = 0;
             if (Ribbon.QuickAccessToolBar == null)
             {
@@ -582,7 +582,7 @@ namespace ZwRibbonControls
             // for the "..." suffix. Example: ActualWidth 1000, toolbar 100, FontSize 12 gives
             // dWidth 644, a limit of 644 / 6 + 1 ≈ 108.3 characters and nLen = 105.
             int nLen = (int)(dWidth / (this.FontSize / 2.0) + 1 - 3);
-            if (((object)Ribbon.Title).ToString().Length > dWidth / (this.FontSize / 2.0) + 1)
+            if (Ribbon.Title.ToString().Length > dWidth / (this.FontSize / 2.0) + 1)
             {
                 int firstIndexRemark = -1;
                 int lastIndexRemark = -1;
@@ -598,7 +598,7 @@ namespace ZwRibbonControls
                 }
                 else if(nLen > 0)                   
                 {
-                    strTitle = ((object)Ribbon.Title).ToString().Substring(0, nLen) + "...";
+                    strTitle = Ribbon.Title.ToString().Substring(0, nLen) + "...";
                 }
                 else
                 {
