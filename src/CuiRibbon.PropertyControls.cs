@@ -147,12 +147,12 @@ namespace ZwRibbonControls
                         if (curColorInfo != null)
                         {
                             bool IsCurColorInCmb = false;
-                            foreach (LayerMetaInfo LayerMetaInfo in cmb.Items)
+                            foreach (LayerMetaInfo colorInfo in cmb.Items)
                             {
-                                if (String.Compare(LayerMetaInfo.ColorName, curColorInfo.ColorName, true) == 0)
+                                if (String.Compare(colorInfo.ColorName, curColorInfo.ColorName, true) == 0)
                                 {
                                     IsCurColorInCmb = true;
-                                    iCurIndex = cmb.Items.IndexOf(LayerMetaInfo);
+                                    iCurIndex = cmb.Items.IndexOf(colorInfo);
                                     break;
                                 }
                             }
@@ -366,11 +366,11 @@ namespace ZwRibbonControls
             ZwComboBox4LineType cmb = sender as ZwComboBox4LineType;
             if (cmb.SelectedItem == null)
                 return;
-            LineTypeInfo ColorInfo = cmb.SelectedItem as LineTypeInfo;
+            LineTypeInfo selInfo = cmb.SelectedItem as LineTypeInfo;
             // Applies the chosen line type to the selected objects only when the change came from
             // the user.
             if (LineTypeNet.NeedSetValue)
-                LineTypeNet.SetLineTypeOfSelectedObjects(ColorInfo);
+                LineTypeNet.SetLineTypeOfSelectedObjects(selInfo);
         }
         private void linetype_DataUpdateEvent(object sender, ZwWpfEventArgs e)
         {
@@ -401,7 +401,7 @@ namespace ZwRibbonControls
                         }
                         if (cmb.Items.Count <= 0)
                             return;
-                        int selIndex = LineWeightNet.GetDisplayLineWeight();
+                        int curLWValue = LineWeightNet.GetDisplayLineWeight();
                         // Slot 0 is the by-layer weight and slot 2 the default weight; their
                         // bitmaps depend on the layer and on the default setting, so they are
                         // released and replaced in place.
@@ -413,16 +413,16 @@ namespace ZwRibbonControls
                         cmb.Items.RemoveAt(0);
                         cmb.Items.Insert(0, byLayerLw);
 
-                        int iCurLWValue = -1;
+                        int iCurIndex = -1;
                         // A display value of -4 skips the search, so the list is left with no
                         // selection.
-                        if (selIndex != -4)
+                        if (curLWValue != -4)
                         {
                             foreach (LineWeightInfo info in cmb.Items)
                             {
-                                if (info.LWValue == selIndex)
+                                if (info.LWValue == curLWValue)
                                 {
-                                    iCurLWValue = cmb.Items.IndexOf(info);
+                                    iCurIndex = cmb.Items.IndexOf(info);
                                     break;
                                 }
                             }
@@ -435,7 +435,7 @@ namespace ZwRibbonControls
                         cmb.Items.RemoveAt(2);
                         cmb.Items.Insert(2, defaultLw);
                         LineWeightNet.NeedSetValue = false;
-                        cmb.SelectedIndex = iCurLWValue;
+                        cmb.SelectedIndex = iCurIndex;
                         LineWeightNet.NeedSetValue = true;
                     }
                     break;
@@ -472,18 +472,18 @@ namespace ZwRibbonControls
                         if (cmb.Items.Count <= 0)
                             return;
 
-                        int selLWIndex = LineWeightNet.GetDisplayLineWeight();
+                        int curLWValue = LineWeightNet.GetDisplayLineWeight();
                         LineWeightInfo byLayerLWInfo = cmb.Items[0] as LineWeightInfo;
                         LineWeightNet.ReleaseBitmap(byLayerLWInfo);
                         byLayerLWInfo.hBitmap = LineWeightNet.GetByLayerLWBitmap();
                         cmb.Items.RemoveAt(0);
                         cmb.Items.Insert(0, byLayerLWInfo);
                         int ilw = -1;
-                        if (selLWIndex != -4)
+                        if (curLWValue != -4)
                         {
                             foreach (LineWeightInfo info in cmb.Items)
                             {
-                                if (info.LWValue == selLWIndex)
+                                if (info.LWValue == curLWValue)
                                 {
                                     ilw = cmb.Items.IndexOf(info);
                                     break;
@@ -527,18 +527,18 @@ namespace ZwRibbonControls
                         foreach (LineWeightInfo info in LWInfoList2)
                             cmb.Items.Add(info);
 
-                        int selLWIndex = LineWeightNet.GetDisplayLineWeight();
+                        int curLWValue = LineWeightNet.GetDisplayLineWeight();
                         LineWeightInfo byLayerLWInfo = cmb.Items[0] as LineWeightInfo;
                         LineWeightNet.ReleaseBitmap(byLayerLWInfo);
                         byLayerLWInfo.hBitmap = LineWeightNet.GetByLayerLWBitmap();
                         cmb.Items.RemoveAt(0);
                         cmb.Items.Insert(0, byLayerLWInfo);
                         int ilw = -1;
-                        if (selLWIndex != -4)
+                        if (curLWValue != -4)
                         {
                             foreach (LineWeightInfo info in cmb.Items)
                             {
-                                if (info.LWValue == selLWIndex)
+                                if (info.LWValue == curLWValue)
                                 {
                                     ilw = cmb.Items.IndexOf(info);
                                     break;
@@ -576,10 +576,10 @@ namespace ZwRibbonControls
             ZwComboBox4LineWeight cmb = sender as ZwComboBox4LineWeight;
             if (cmb.SelectedItem == null)
                 return;
-            LineWeightInfo ColorInfo = cmb.SelectedItem as LineWeightInfo;
+            LineWeightInfo selInfo = cmb.SelectedItem as LineWeightInfo;
             // Applies the chosen weight only when the change came from the user.
             if (LineWeightNet.NeedSetValue)
-                LineWeightNet.SetLineWeight(ColorInfo);
+                LineWeightNet.SetLineWeight(selInfo);
         }
 
         private void lineweight_DataUpdateEvent(object sender, ZwWpfEventArgs e)
