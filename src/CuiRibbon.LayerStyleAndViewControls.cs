@@ -117,9 +117,9 @@ namespace ZwRibbonControls
             if (bCurLayerOperate == false)
             {
                 LayerNet.NeedSetValue = false;
-                LayerInfo li1 = LayerNet.GetDisplayLayerInfo();
+                LayerInfo displayLayer = LayerNet.GetDisplayLayerInfo();
                 layer.Items.Clear();
-                int j = li1 == null ? -1 : layer.Items.Add(li1);
+                int j = displayLayer == null ? -1 : layer.Items.Add(displayLayer);
                 layer.SelectedIndex = j;
                 LayerNet.NeedSetValue = true;
             }
@@ -159,9 +159,9 @@ namespace ZwRibbonControls
                         {
                             break;
                         }
-                        LayerInfo li1 = LayerNet.GetDisplayLayerInfo();
+                        LayerInfo displayLayer = LayerNet.GetDisplayLayerInfo();
                         layer.Items.Clear();
-                        int j = li1 == null ? -1 : layer.Items.Add(li1);
+                        int j = displayLayer == null ? -1 : layer.Items.Add(displayLayer);
                         LayerNet.NeedSetValue = false;
                         layer.SelectedIndex = j;
                         LayerNet.NeedSetValue = true;
@@ -251,18 +251,18 @@ namespace ZwRibbonControls
 
         private void ID_QTUndo_DropDownOpened(object sender, EventArgs e)
         {
-            RibbonSplitButton ss = sender as RibbonSplitButton;
-            ss.Items.Clear();
+            RibbonSplitButton btn = sender as RibbonSplitButton;
+            btn.Items.Clear();
             // The list is rebuilt from the current history on every open. The position of each
             // entry becomes its Tag.
-            List<string> ss1 = RedoUndoNet.GetUndoHistory();
+            List<string> history = RedoUndoNet.GetUndoHistory();
             
-            for (int i = 0; i < ss1.Count; i++)
+            for (int i = 0; i < history.Count; i++)
             {
                 CommandInfo cmd = new CommandInfo() ;
-                cmd.sCmdName = ss1[i];
+                cmd.sCmdName = history[i];
                 cmd.sCmd = "";
-                Add2Undo(cmd, ss, i);
+                Add2Undo(cmd, btn, i);
             }
         }
 
@@ -272,16 +272,16 @@ namespace ZwRibbonControls
 
         private void ID_QTRedo_DropDownOpened(object sender, EventArgs e)
         {
-            RibbonSplitButton ss = sender as RibbonSplitButton;
-            ss.Items.Clear();
-            List<string> ss1 = RedoUndoNet.GetRedoHistory();
+            RibbonSplitButton btn = sender as RibbonSplitButton;
+            btn.Items.Clear();
+            List<string> history = RedoUndoNet.GetRedoHistory();
             
-            for (int i = 0; i < ss1.Count; i++)
+            for (int i = 0; i < history.Count; i++)
             {
                 CommandInfo cmd = new CommandInfo();
-                cmd.sCmdName = ss1[i];
+                cmd.sCmdName = history[i];
                 cmd.sCmd = "";
-                Add2Redo(cmd, ss, i);
+                Add2Redo(cmd, btn, i);
             }
         }
 
@@ -434,9 +434,9 @@ namespace ZwRibbonControls
             {
                 return;
             }
-            foreach (KeyValuePair<object, string> var in dic)
+            foreach (KeyValuePair<object, string> pair in dic)
             {
-                cbox.Items.Add(var.Value);
+                cbox.Items.Add(pair.Value);
             }
             if(cbox.Items.Count <= 0)
             {
@@ -520,9 +520,9 @@ namespace ZwRibbonControls
             {
                 return;
             }
-            foreach (KeyValuePair<object, string> var in dic)
+            foreach (KeyValuePair<object, string> pair in dic)
             {
-                cbox.Items.Add(var.Value);
+                cbox.Items.Add(pair.Value);
             }
             if(cbox.Items.Count <= 0)
             {
@@ -551,12 +551,12 @@ namespace ZwRibbonControls
 
         private void visualStyle_MessageProcudureEvent(object sender, ZwWpfEventArgs e)
         {
-            ZwCmb4VisualStyle layer = sender as ZwCmb4VisualStyle;
+            ZwCmb4VisualStyle cmb = sender as ZwCmb4VisualStyle;
             ZwWpfMessage msg = (ZwWpfMessage)(e.Data);
             switch (msg.type)
             {
             case MsgType.MSG_VS_Changed:
-                layer.Items.Clear();
+                cmb.Items.Clear();
                 List<ZwShadeModeComboInfo> li = VisStyleNet.GetAllVisualStyle();
                 if (li != null)
                 {
@@ -571,25 +571,25 @@ namespace ZwRibbonControls
                     int j = VisStyleNet.GetDisplayShModeInfo();
                     foreach (var item in li)
                     {
-                        layer.Items.Add(item);
+                        cmb.Items.Add(item);
                     }
 
                     // NeedSetCurVs is off while selecting in code, so visualStyle_SelectionChanged
                     // does not run the shade mode command again.
                     VisStyleNet.NeedSetCurVs = false;
-                    layer.SelectedIndex = j;
+                    cmb.SelectedIndex = j;
                     VisStyleNet.NeedSetCurVs = true;
                     e.Handle = true;
                 }
                 break;
             case MsgType.MSG_VS_Curvs:
-                 if (layer.Items.Count <= 0)
+                 if (cmb.Items.Count <= 0)
                  {
                      break;
                  }
                 int j1 = VisStyleNet.GetDisplayShModeInfo();
                 VisStyleNet.NeedSetCurVs = false;
-                layer.SelectedIndex = j1;
+                cmb.SelectedIndex = j1;
                 VisStyleNet.NeedSetCurVs = true;
                 break;
             default:
@@ -600,8 +600,8 @@ namespace ZwRibbonControls
 
         private void visualStyle_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ZwCmb4VisualStyle layer = sender as ZwCmb4VisualStyle;
-            ZwShadeModeComboInfo si = layer.SelectedItem as ZwShadeModeComboInfo;
+            ZwCmb4VisualStyle cmb = sender as ZwCmb4VisualStyle;
+            ZwShadeModeComboInfo si = cmb.SelectedItem as ZwShadeModeComboInfo;
             if (si == null || VisStyleNet.NeedSetCurVs == false)
             {
                 return;
@@ -692,27 +692,27 @@ namespace ZwRibbonControls
                 li.Remove(previous);
             }
             UCSInfo curUcs = UcsNet.GetCurUCS();
-            int j1 = -1;
+            int curIndex = -1;
             int i;
             foreach (UCSInfo item in li)
             {
                 i = UCSCombo.Items.Add(item);
-                if (j1 == -1 && curUcs != null)
+                if (curIndex == -1 && curUcs != null)
                 {
                     // Names are compared case-insensitively, and only the first match is selected.
-                    // Without a match or a current UCS, j1 stays -1 and nothing is selected.
+                    // Without a match or a current UCS, curIndex stays -1 and nothing is selected.
                     if (string.Compare(curUcs.szUcsName,item.szUcsName,true) == 0)
                     {
-                        j1 = i;
+                        curIndex = i;
                     }
                 }
             }
             // The earlier CanSendMsg value is saved and restored, so selecting the current UCS is
             // not sent back as a change.
-            bool b = UCSCombo.CanSendMsg;
+            bool bCanSendMsg = UCSCombo.CanSendMsg;
             UCSCombo.CanSendMsg = false;
-            UCSCombo.SelectedIndex = j1;
-            UCSCombo.CanSendMsg = b;
+            UCSCombo.SelectedIndex = curIndex;
+            UCSCombo.CanSendMsg = bCanSendMsg;
         }
 
         private void  UCScombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -737,13 +737,13 @@ namespace ZwRibbonControls
 
         private void viewList_MessageProcudureEvent(object sender, ZwWpfEventArgs e)
         {
-            ZwListBox4Visual layerList = sender as ZwListBox4Visual;
+            ZwListBox4Visual viewList = sender as ZwListBox4Visual;
             ZwWpfMessage msg = (ZwWpfMessage)(e.Data);
             switch (msg.type)
             {
                 case MsgType.MSG_View_temporaryop:
                     {
-                        layerList.Items.Clear();
+                        viewList.Items.Clear();
                         // Views of the active space come first, then the default views are
                         // appended after them.
                         if (ViewNet.IsPaperSpaceofView())
@@ -751,7 +751,7 @@ namespace ZwRibbonControls
                             ViewNet.GetViewofPaperSpace();
                             foreach (var item in ViewNet.ViewListofPS)
                             {
-                                layerList.Items.Add(item);
+                                viewList.Items.Add(item);
                             }
                         }
                         else
@@ -759,19 +759,19 @@ namespace ZwRibbonControls
                             ViewNet.GetViewofModelSpace();
                             foreach (var item in ViewNet.ViewListofMS)
                             {
-                                layerList.Items.Add(item);
+                                viewList.Items.Add(item);
                             }
                         }
                         foreach (var item in ViewNet.ViewListDef)
                         {
-                            layerList.Items.Add(item);
+                            viewList.Items.Add(item);
                         }
 
                         // bCanCurSelSendMsg is off so that selecting the current view in code does
                         // not call SetCurView.
-                        layerList.bCanCurSelSendMsg = false;
-                        layerList.SelectedItem = ViewNet.GetCurViewInfo();
-                        layerList.bCanCurSelSendMsg = true;
+                        viewList.bCanCurSelSendMsg = false;
+                        viewList.SelectedItem = ViewNet.GetCurViewInfo();
+                        viewList.bCanCurSelSendMsg = true;
                         e.Handle = true;
                         break;
                     }
@@ -784,16 +784,16 @@ namespace ZwRibbonControls
                         {
                             foreach (var item in ViewNet.ViewListofMS)
                             {
-                                if (layerList.Items.Contains(item))
+                                if (viewList.Items.Contains(item))
                                 {
-                                    layerList.Items.Remove(item);
+                                    viewList.Items.Remove(item);
                                 }
                             }
                             foreach (var item in ViewNet.ViewListofPS)
                             {
-                                if (!layerList.Items.Contains(item))
+                                if (!viewList.Items.Contains(item))
                                 {
-                                    layerList.Items.Add(item);
+                                    viewList.Items.Add(item);
                                 }
                             }
                         }
@@ -801,16 +801,16 @@ namespace ZwRibbonControls
                         {
                             foreach (var item in ViewNet.ViewListofMS)
                             {
-                                if (!layerList.Items.Contains(item))
+                                if (!viewList.Items.Contains(item))
                                 {
-                                    layerList.Items.Add(item);
+                                    viewList.Items.Add(item);
                                 }
                             }
                             foreach (var item in ViewNet.ViewListofPS)
                             {
-                                if (layerList.Items.Contains(item))
+                                if (viewList.Items.Contains(item))
                                 {
-                                    layerList.Items.Remove(item);
+                                    viewList.Items.Remove(item);
                                 }
                             }
                         }
@@ -861,14 +861,14 @@ namespace ZwRibbonControls
         private void viewport_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ZwViewportList vlist = sender as ZwViewportList;
-            ViewportListInfo vp1 = vlist.SelectedItem as ViewportListInfo;
-            if (vp1 == null)
+            ViewportListInfo vpInfo = vlist.SelectedItem as ViewportListInfo;
+            if (vpInfo == null)
             {
                 return;
             }
               
             // Each viewport entry carries its own command string, which is executed as it stands.
-            ZwNetBase.ExecuteCommand(vp1.sCmd);
+            ZwNetBase.ExecuteCommand(vpInfo.sCmd);
             wrapperObj.SetFocusToZcadView();
         }
 
