@@ -256,7 +256,7 @@ namespace ZwRibbonControls
                         List<ZwMenuMacro> otherCmd = null;
                         if (m_CmdDspType == EnumCmdDspType.eCustom && m_pCurFile != null)
                         {
-                            string sName = ((m_pCurFile as ZwCadCUIFile) as ZwCUIFile).MenuFileName;
+                            string sName = (m_pCurFile as ZwCadCUIFile).MenuFileName;
                             // Only commands whose type equals the current file's menu name,
                             // ignoring case, are kept; a macro with an empty type never matches.
                             otherCmd = m_OtherCommands.FindAll(s => { return !string.IsNullOrEmpty(s.Macro.type) && string.Compare(s.Macro.type, sName, true)==0; });
@@ -313,7 +313,7 @@ namespace ZwRibbonControls
                         List<ZwMenuMacro> otherCmd = null;
                         if (m_CmdDspType == EnumCmdDspType.eCustom && m_pCurFile != null)
                         {
-                            string sName = ((m_pCurFile as ZwCadCUIFile) as ZwCUIFile).MenuFileName;
+                            string sName = (m_pCurFile as ZwCadCUIFile).MenuFileName;
                             otherCmd = m_OtherCommands.FindAll(s => { return !string.IsNullOrEmpty(s.Macro.type) && string.Compare(s.Macro.type, sName, true)==0; });
                         }
                         else
@@ -379,7 +379,7 @@ namespace ZwRibbonControls
                     {
                         if (cmb.pFile != null)
                         {
-                            string sName = ((cmb.pFile as ZwCadCUIFile) as ZwCUIFile).MenuFileName;
+                            string sName = (cmb.pFile as ZwCadCUIFile).MenuFileName;
                             foreach (ZwMenuMacro zm in m_OtherCommands)
                             {
                                 // In the default branch, an entry with a file selects that file's
@@ -422,7 +422,7 @@ namespace ZwRibbonControls
                     {
                         if (cmb.pFile != null)
                         {
-                            string sName = ((cmb.pFile as ZwCadCUIFile) as ZwCUIFile).MenuFileName;
+                            string sName = (cmb.pFile as ZwCadCUIFile).MenuFileName;
                             foreach (ZwMenuMacro zm in m_OtherCommands)
                             {
                                 if (string.Compare(sName, zm.Macro.type, true) == 0 && !m_dicMenuItem.Keys.Contains(zm.UID))
@@ -1373,9 +1373,9 @@ namespace ZwRibbonControls
                         {
                             if (wParam == null && !(wParam is ZwCadCUIFile))
                                 return;
-                            if (((wParam as ZwCadCUIFile) as ZwCUIFile).m_MenuGroup == null)
+                            if ((wParam as ZwCadCUIFile).m_MenuGroup == null)
                                 return;
-                            ((wParam as ZwCadCUIFile) as ZwCUIFile).IsCurrentFile = true;
+                            (wParam as ZwCadCUIFile).IsCurrentFile = true;
                             m_CmdDspType = EnumCmdDspType.eCustom;
                             m_pCurFile = wParam as ZwCadCUIFile;
                             m_dicMenuItem.Clear();
@@ -1418,8 +1418,8 @@ namespace ZwRibbonControls
             if (pFile == null)
                 return;
             ZwCadCUIFile cadFile = pFile as ZwCadCUIFile;
-            m_OtherCommands.RemoveAll(s => string.Compare(s.Macro.type, (cadFile as ZwCUIFile).MenuFileName, true) == 0);
-            List<ZwMacroGroup> lstGroups = (cadFile as ZwCUIFile).m_MenuGroup.MacroGroup;
+            m_OtherCommands.RemoveAll(s => string.Compare(s.Macro.type, cadFile.MenuFileName, true) == 0);
+            List<ZwMacroGroup> lstGroups = cadFile.m_MenuGroup.MacroGroup;
             foreach (ZwMacroGroup mGroup in lstGroups)
             {
                 foreach (ZwMenuMacro mMenu in mGroup.Macros)
@@ -1427,7 +1427,7 @@ namespace ZwRibbonControls
                     // The macro type is overwritten with the menu file name; the file filters in
                     // CmbCmd_SelectionChanged find these macros only by comparing that type with
                     // MenuFileName, ignoring case.
-                    mMenu.Macro.type = (cadFile as ZwCUIFile).MenuFileName;
+                    mMenu.Macro.type = cadFile.MenuFileName;
                     m_OtherCommands.Add(mMenu);
                 }
             }
@@ -1514,7 +1514,7 @@ namespace ZwRibbonControls
             // to the default branch of CmbCmd_SelectionChanged, where pFile selects it; with the
             // 16 fixed entries the first file gets 17.
             nIndex = CmbCmd.Items.Count + 1;
-            string sCaption = ((p as ZwCadCUIFile) as ZwCUIFile).MenuFileName + " " + ZwWpfHelp.m_ResCenter.GetResource("ID_RB3461").ToString();
+            string sCaption = (p as ZwCadCUIFile).MenuFileName + " " + ZwWpfHelp.m_ResCenter.GetResource("ID_RB3461").ToString();
             CmbInfo info = new CmbInfo(nIndex, sCaption);
             info.pFile = p;
             CmbCmd.Items.Insert(n, info);
@@ -1526,13 +1526,13 @@ namespace ZwRibbonControls
         {
             if (p == null)
                 return;
-            string file = ((p as ZwCadCUIFile) as ZwCUIFile).MenuFileName;
+            string file = (p as ZwCadCUIFile).MenuFileName;
             CmbInfo info = null;
             foreach (CmbInfo cm in CmbCmd.Items)
             {
                 if (cm.pFile != null)
                 {
-                    string sName = ((cm.pFile as ZwCadCUIFile) as ZwCUIFile).MenuFileName;
+                    string sName = (cm.pFile as ZwCadCUIFile).MenuFileName;
                     if (string.Compare(file, sName, true) == 0)
                     {
                         info = cm;
