@@ -497,7 +497,7 @@ namespace ZwRibbonControls {
                 Button tmpBtn = new System.Windows.Controls.Button();
                 tmpBtn.Width = 60;
                 tmpBtn.Height = 40;
-                cBtn.objControl = tmpBtn as Control;
+                cBtn.objControl = tmpBtn;
                 cBtn.objData = element;
                 cBtn.IsCheckedChangeEvent += cBtn_IsCheckedChangeEvent;
                 stack.Children.Add(cBtn);
