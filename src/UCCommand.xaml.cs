@@ -101,9 +101,9 @@ namespace ZwRibbonControls
             set 
             { 
                 m_ObjNode = value;
-                ZwWpfEventArgs nnn = new ZwWpfEventArgs(value);
+                ZwWpfEventArgs args = new ZwWpfEventArgs(value);
                 if (SelectedNodeChangeEvent != null)
-                    SelectedNodeChangeEvent(this, nnn);
+                    SelectedNodeChangeEvent(this, args);
             }
         }
         public UCCommand()
@@ -765,13 +765,13 @@ namespace ZwRibbonControls
             if (item == null)
                 return;
 
-            bool flag = false;
+            bool bCustomCommand = false;
             ZwMenuMacro m = item.Content as ZwMenuMacro;
             // The tooltip shows the macro's command string.
             item.ToolTip = m.Macro.Command;
             if (m != null && string.Compare(m.Macro.type, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3448").ToString(), true) == 0)
             {
-                flag = true;
+                bCustomCommand = true;
             }
             ContextMenu contextmenu = new ContextMenu();
             m_newMenuItem = CreateMenuItem(EnumContextMenu.eAddCommands, ref contextmenu, item);//新建命令
@@ -784,7 +784,7 @@ namespace ZwRibbonControls
             CreateMenuItem(EnumContextMenu.eRenameCommands, ref contextmenu, item);//重命名命令
             // Delete appears only for custom commands, whose type matches the custom category
             // caption.
-            if (flag)
+            if (bCustomCommand)
                 CreateMenuItem(EnumContextMenu.eDelCommands, ref contextmenu, item);//删除命令
 
             item.ContextMenu = contextmenu;
@@ -801,7 +801,7 @@ namespace ZwRibbonControls
 
             // The Delete key handler is attached only to custom commands, matching the
             // context-menu rule above.
-            if(flag)
+            if(bCustomCommand)
                 item.KeyUp += new KeyEventHandler(UCCommand_KeyUp);
 
             item.KeyDown += new KeyEventHandler(newItem_KeyDown);
@@ -883,15 +883,15 @@ namespace ZwRibbonControls
             ListBoxItem viz = ZwWpfHelp.FindVisualParent<ListBoxItem>(sender as TextBox);
             if (viz == null)
                 return;
-            ItemsControl pp = ItemsControl.ItemsControlFromItemContainer(viz);
-            object ob = pp.ItemContainerGenerator.ItemFromContainer(viz);
-            if (ob == null && !(ob is ZwMenuMacro))
+            ItemsControl owner = ItemsControl.ItemsControlFromItemContainer(viz);
+            object itemData = owner.ItemContainerGenerator.ItemFromContainer(viz);
+            if (itemData == null && !(itemData is ZwMenuMacro))
                 return;
             // A macro with no display name falls back to the string resource named by its sUID.
-            if (!string.IsNullOrEmpty((ob as ZwMenuMacro).Macro.Name.sText))
-                (sender as TextBox).Text = (ob as ZwMenuMacro).Macro.Name.sText;
-            else if (!string.IsNullOrEmpty((ob as ZwMenuMacro).Macro.Name.sUID))
-                (sender as TextBox).Text = ZwWpfHelp.m_ResCenter.GetResource((ob as ZwMenuMacro).Macro.Name.sUID, EnumResourceType.Resource_string) as string;
+            if (!string.IsNullOrEmpty((itemData as ZwMenuMacro).Macro.Name.sText))
+                (sender as TextBox).Text = (itemData as ZwMenuMacro).Macro.Name.sText;
+            else if (!string.IsNullOrEmpty((itemData as ZwMenuMacro).Macro.Name.sUID))
+                (sender as TextBox).Text = ZwWpfHelp.m_ResCenter.GetResource((itemData as ZwMenuMacro).Macro.Name.sUID, EnumResourceType.Resource_string) as string;
             (sender as TextBox).Focus();
             (sender as TextBox).SelectAll();
         }
@@ -1111,7 +1111,7 @@ namespace ZwRibbonControls
                         // 0 to 5.
                         int nCurrentIndex = LstCommand.SelectedIndex < 0 ? 0 : LstCommand.SelectedIndex;
                         int nFirstIndex = nCurrentIndex;
-                        bool bFlag = false;
+                        bool bFound = false;
                         for (; nCurrentIndex < LstCommand.Items.Count; nCurrentIndex++)
                         {
                             ZwMenuMacro mm = LstCommand.Items[nCurrentIndex] as ZwMenuMacro;
@@ -1121,12 +1121,12 @@ namespace ZwRibbonControls
                             {
                                 LstCommand.SelectedIndex = nCurrentIndex;
                                 LstCommand.ScrollIntoView(LstCommand.SelectedItem);
-                                bFlag = true;
+                                bFound = true;
                                 break;
                             }
                         }
                         nCurrentIndex = 0;
-                        if (bFlag)
+                        if (bFound)
                             break;
 
 
@@ -1137,7 +1137,7 @@ namespace ZwRibbonControls
                             if (mm.Macro.Name.sText.Contains(wParam.ToString()))
                             {
                                 LstCommand.SelectedIndex = nCurrentIndex;
-                                bFlag = true;
+                                bFound = true;
                                 break;
                             }
                         }
@@ -1212,8 +1212,8 @@ namespace ZwRibbonControls
                         {
                             foreach (ZwMacroGroup macro in list)
                             {
-                                List<ZwMenuMacro> FavoriteMacros = macro.Macros;
-                                foreach (ZwMenuMacro mm in FavoriteMacros)
+                                List<ZwMenuMacro> groupMacros = macro.Macros;
+                                foreach (ZwMenuMacro mm in groupMacros)
                                 {
                                     // The UID match ignores case; the break leaves only the inner
                                     // loop, so later groups are still searched.
@@ -1250,8 +1250,8 @@ namespace ZwRibbonControls
                         {
                             foreach (ZwMacroGroup macro in list)
                             {
-                                List<ZwMenuMacro> FavoriteMacros = macro.Macros;
-                                foreach (ZwMenuMacro mm in FavoriteMacros)
+                                List<ZwMenuMacro> groupMacros = macro.Macros;
+                                foreach (ZwMenuMacro mm in groupMacros)
                                 {
                                     if (string.Compare(sUid, mm.UID, true) == 0)
                                     {
