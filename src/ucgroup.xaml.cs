@@ -193,7 +193,7 @@ namespace ZwRibbonControls {
                 string.Compare(element.CtrName, "RibbonButton", true) == 0 ||
                 string.Compare(element.CtrName, "RibbonToggleButton", true) == 0) {
                 CUIControls.CUICustomToggleButton cBtn = new CUIControls.CUICustomToggleButton();
-                RibbonButton splitBtn = new RibbonButton();
+                RibbonButton ribbonBtn = new RibbonButton();
                 string strText = GetAttValue(element, "Text");
                 string strSmallImage = GetAttValue(element, "SmallImage");
                 string strLargeImage = GetAttValue(element, "LargeImage");
@@ -203,27 +203,27 @@ namespace ZwRibbonControls {
                 switch (eCmdStyle) {
                     case EnumCmdButtonStyle.ButtonTextBelow:
                     case EnumCmdButtonStyle.ButtonTextRight:
-                        splitBtn.LargeImageSource = ZwWpfHelp.m_ResCenter.GetResource(strLargeImage, EnumResourceType.Image) as ImageSource;
-                        if (splitBtn.LargeImageSource == null && !string.IsNullOrEmpty(strMenuMacroID)) {
+                        ribbonBtn.LargeImageSource = ZwWpfHelp.m_ResCenter.GetResource(strLargeImage, EnumResourceType.Image) as ImageSource;
+                        if (ribbonBtn.LargeImageSource == null && !string.IsNullOrEmpty(strMenuMacroID)) {
                             m_BtnImageString = string.Empty;
                             SendMessage(null, null, MsgType.Panel_Preview_QueryImage, strMenuMacroID, null);
-                            splitBtn.LargeImageSource = ZwWpfHelp.m_ResCenter.GetResource(m_BtnImageString, EnumResourceType.Image) as ImageSource;
+                            ribbonBtn.LargeImageSource = ZwWpfHelp.m_ResCenter.GetResource(m_BtnImageString, EnumResourceType.Image) as ImageSource;
                         }
                         break;
                     case EnumCmdButtonStyle.IconOnly:
                     case EnumCmdButtonStyle.TextOnly:
-                        splitBtn.SmallImageSource = ZwWpfHelp.m_ResCenter.GetResource(strLargeImage, EnumResourceType.Image, new System.Drawing.Size(16, 16)) as ImageSource;
-                        if (splitBtn.SmallImageSource == null && !string.IsNullOrEmpty(strMenuMacroID)) {
+                        ribbonBtn.SmallImageSource = ZwWpfHelp.m_ResCenter.GetResource(strLargeImage, EnumResourceType.Image, new System.Drawing.Size(16, 16)) as ImageSource;
+                        if (ribbonBtn.SmallImageSource == null && !string.IsNullOrEmpty(strMenuMacroID)) {
                             m_BtnImageString = string.Empty;
                             SendMessage(null, null, MsgType.Panel_Preview_QueryImage, strMenuMacroID, null);
-                            splitBtn.SmallImageSource = ZwWpfHelp.m_ResCenter.GetResource(m_BtnImageString, EnumResourceType.Image, new System.Drawing.Size(16, 16)) as ImageSource;
+                            ribbonBtn.SmallImageSource = ZwWpfHelp.m_ResCenter.GetResource(m_BtnImageString, EnumResourceType.Image, new System.Drawing.Size(16, 16)) as ImageSource;
                         }
                         break;
                 }
                 if (eCmdStyle == EnumCmdButtonStyle.ButtonTextBelow || eCmdStyle == EnumCmdButtonStyle.TextOnly) {
-                    splitBtn.Label = strText;
+                    ribbonBtn.Label = strText;
                 }
-                cBtn.objControl = splitBtn;
+                cBtn.objControl = ribbonBtn;
                 cBtn.objData = element;
                 cBtn.IsCheckedChangeEvent += cBtn_IsCheckedChangeEvent;
                 stack.Children.Add(cBtn);
