@@ -117,23 +117,23 @@ namespace ZwRibbonControls
             m_MsgCenter.SubscribeMsg(this, (MsgType)MsgDefine2.WPF_MSG_DEF_WPF_NODE_NAME_CHANGED);
 
 
-            imgOpen.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_OPEN", (EnumResourceType)EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
-            imgSave.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_SAVE", (EnumResourceType)EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
-            imgManage.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_IMAGE", (EnumResourceType)EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
+            imgOpen.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_OPEN", EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
+            imgSave.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_SAVE", EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
+            imgManage.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_IMAGE", EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
             btnOpen.Click += new RoutedEventHandler(btnOpen_Click);
             btnSave.Click += new RoutedEventHandler(btnSave_Click);
-            btnOpen.ToolTip = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3534", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
-            btnSave.ToolTip = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3598", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
-            btnImgManage.ToolTip = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3599", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
+            btnOpen.ToolTip = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3534", EnumResourceType.RT_STRING).ToString();
+            btnSave.ToolTip = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3598", EnumResourceType.RT_STRING).ToString();
+            btnImgManage.ToolTip = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3599", EnumResourceType.RT_STRING).ToString();
 
             // The save button starts disabled until the first modification message arrives.
             btnSave.IsEnabled = false;
 
-            imgOpen_Trans.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_OPEN", (EnumResourceType)EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
-            imgSave_Trans.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_SAVE", (EnumResourceType)EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
-            imgNew_Trans.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_NEW", (EnumResourceType)EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
+            imgOpen_Trans.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_OPEN", EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
+            imgSave_Trans.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_SAVE", EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
+            imgNew_Trans.Source = ZwWpfHelp.m_ResCenter.GetResource("ZWRC_NEW", EnumResourceType.RT_BITMAP, new System.Drawing.Size(16, 16)) as ImageSource;
 
-            BtnCustomFileConfig.Content = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3002", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
+            BtnCustomFileConfig.Content = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3002", EnumResourceType.RT_STRING).ToString();
             BtnCustomFileConfig.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left;
             CmbCuiFile.SelectionChanged += new SelectionChangedEventHandler(CmbCuiFile_SelectionChanged);
             btnOpen_Trans.Click += new RoutedEventHandler(btnOpen_Trans_Click);
@@ -248,7 +248,7 @@ namespace ZwRibbonControls
                     // file with the same name in another folder is still refused.
                     if (FileHasOpend(sFile))
                     {
-                        string sInfor = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3781", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
+                        string sInfor = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3781", EnumResourceType.RT_STRING).ToString();
                         MessageBox.Show(sInfor);
                         return;
                     }
@@ -429,7 +429,7 @@ namespace ZwRibbonControls
                             string sFile = System.IO.Path.GetFileNameWithoutExtension(ofDlg.FileName);
                             if (FileHasOpend(sFile))
                             {
-                                string sInfor = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3781", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
+                                string sInfor = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3781", EnumResourceType.RT_STRING).ToString();
                                 MessageBox.Show(sInfor);
                                 // A break inside the try leaves the switch, and the finally still
                                 // disposes the dialog.
@@ -538,7 +538,7 @@ namespace ZwRibbonControls
             if ((pMainTree as ZwCUIMainTree).EnterpriseCuiFile != null)
             {
                 INode EntityRootNode2 = new ZwRootNode((pMainTree as ZwCUIMainTree).EnterpriseCuiFile, 2);
-                string sInfo = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3782", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
+                string sInfo = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3782", EnumResourceType.RT_STRING).ToString();
                 // The enterprise root shows its own name followed by the ID_RB3782 text, for
                 // example "abc" becomes "abc" plus that suffix.
                 string sNewDisplayName = EntityRootNode2.GetData().ToString() + sInfo;
@@ -708,15 +708,15 @@ namespace ZwRibbonControls
         private void InitCmbCuiFile()
         {
             CmbCuiFile.Items.Clear();
-            string sInfo = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3583", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
+            string sInfo = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3583", EnumResourceType.RT_STRING).ToString();
             // The combo entry shows the resource text followed by the main file name in
             // parentheses, for example "text(abc)".
             string sMassage = string.Format(sInfo + "({0})", ((m_pMainTree as ZwCUIMainTree).MainCuiFile as ZwCadCUIFile).MenuFileName);
             // nIndex 0 (main, enterprise and partial files) comes first and is the one selected;
             // nIndex 3 ("load file...") stays last, where loaded files are inserted in front of it.
-            CmbCuiFileAddItem(0, string.Format(ZwWpfHelp.m_ResCenter.GetResource("ID_RB3783", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), ((m_pMainTree as ZwCUIMainTree).MainCuiFile as ZwCadCUIFile).MenuFileName), null);
+            CmbCuiFileAddItem(0, string.Format(ZwWpfHelp.m_ResCenter.GetResource("ID_RB3783", EnumResourceType.RT_STRING).ToString(), ((m_pMainTree as ZwCUIMainTree).MainCuiFile as ZwCadCUIFile).MenuFileName), null);
             CmbCuiFileAddItem(1, sMassage, (m_pMainTree as ZwCUIMainTree).MainCuiFile);
-            CmbCuiFileAddItem(3, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3534", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
+            CmbCuiFileAddItem(3, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3534", EnumResourceType.RT_STRING).ToString(), null);
             CmbCuiFile.SelectedIndex = 0;
         }
         private void InitCmbCuiFile2()
@@ -727,12 +727,12 @@ namespace ZwRibbonControls
             if (null != MainCuiFile)
             {
                 string sNmae = (MainCuiFile as ZwCadCUIFile).MenuFileName;
-                CmbCuiFileAddItem(0, string.Format(ZwWpfHelp.m_ResCenter.GetResource("ID_RB3783", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), sNmae), null);
+                CmbCuiFileAddItem(0, string.Format(ZwWpfHelp.m_ResCenter.GetResource("ID_RB3783", EnumResourceType.RT_STRING).ToString(), sNmae), null);
             }
-            CmbCuiFileAddItem(1, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3784", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
-            CmbCuiFileAddItem(2, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3785", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
-            CmbCuiFileAddItem(3, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3786", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
-            CmbCuiFileAddItem(4, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3585", (EnumResourceType)EnumResourceType.RT_STRING).ToString(), null);
+            CmbCuiFileAddItem(1, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3784", EnumResourceType.RT_STRING).ToString(), null);
+            CmbCuiFileAddItem(2, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3785", EnumResourceType.RT_STRING).ToString(), null);
+            CmbCuiFileAddItem(3, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3786", EnumResourceType.RT_STRING).ToString(), null);
+            CmbCuiFileAddItem(4, ZwWpfHelp.m_ResCenter.GetResource("ID_RB3585", EnumResourceType.RT_STRING).ToString(), null);
             // With MainCuiFile set, index 0 is selected, which raises SelectionChanged and runs
             // whichever handler is attached for that entry. Without it, index 0 is New, which
             // would call back here, so the last entry (nIndex 4, which does nothing) is selected.
@@ -779,7 +779,7 @@ namespace ZwRibbonControls
                 {
                     //加载企业cuix文件
                     INode EntityRootNode2 = new ZwRootNode((pMainTree as ZwCUIMainTree).EnterpriseCuiFile, 2);//这里虽然为主菜单,但子项可能为企业菜单或外部菜单
-                    string sInfo = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3782", (EnumResourceType)EnumResourceType.RT_STRING).ToString();
+                    string sInfo = ZwWpfHelp.m_ResCenter.GetResource("ID_RB3782", EnumResourceType.RT_STRING).ToString();
                     string sNewDisplayName = EntityRootNode2.GetData().ToString() + sInfo;
 
                     EntityRootNode2.SetData(sNewDisplayName);
