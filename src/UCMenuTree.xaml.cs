@@ -398,12 +398,12 @@ namespace ZwRibbonControls
 
         private void CmbCuiFile_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            CuiFileInfoCls NodeRoot = CmbCuiFile.SelectedItem as CuiFileInfoCls;
-            if (null == NodeRoot)
+            CuiFileInfoCls info = CmbCuiFile.SelectedItem as CuiFileInfoCls;
+            if (null == info)
             {
                 return;
             }
-            switch(NodeRoot.nIndex)
+            switch(info.nIndex)
             {
                 case 0://当前cuix
                     Refresh(m_pMainTree, true);
@@ -489,7 +489,7 @@ namespace ZwRibbonControls
                     break;
                 default:
                     TrMenus.Items.Clear();
-                    INode EntityRootOther = new ZwRootNode(NodeRoot.pFile, 2);//这里虽然为主菜单,但子项可能为企业菜单或外部菜单
+                    INode EntityRootOther = new ZwRootNode(info.pFile, 2);//这里虽然为主菜单,但子项可能为企业菜单或外部菜单
                     ZwTreeViewItem RootWndOther = new ZwTreeViewItem();
                     TrMenus.Items.Add(RootWndOther);
                     RootWndOther.Init(EntityRootOther);
@@ -501,7 +501,7 @@ namespace ZwRibbonControls
                             AddNode(RootWndOther, node);
                         }
                     }
-                    RootWndOther.SendMessage(this, null, (MsgType)MsgDefine2.WPF_MSG_DEF_CUI_FILE_ALREADY_SELECTED, NodeRoot.pFile, null);
+                    RootWndOther.SendMessage(this, null, (MsgType)MsgDefine2.WPF_MSG_DEF_CUI_FILE_ALREADY_SELECTED, info.pFile, null);
                     RootWndOther.SendMessage(this, null, (MsgType)MsgDefine2.WPF_MSG_DEF_FRESH_MAINTRE_VIEW, null, null);
                     break;
             }
@@ -897,23 +897,23 @@ namespace ZwRibbonControls
             }
             INode root = m_pMainTree.GetTreeNode(pWS);
 
-            ZwTreeViewItem item = new ZwTreeViewItem();
+            ZwTreeViewItem RootWnd = new ZwTreeViewItem();
             if (TrMenus.Items.Count > 0)
             {
-                foreach (ZwTreeViewItem item2 in TrMenus.Items)
+                foreach (ZwTreeViewItem item in TrMenus.Items)
                 {
-                    item2.UnInit();
+                    item.UnInit();
                 }
             }
             TrMenus.Items.Clear();
-            TrMenus.Items.Add(item);
-            item.Init(root);
+            TrMenus.Items.Add(RootWnd);
+            RootWnd.Init(root);
             List<INode> NodeRootChild = root.GetSubNode();
             if (null != NodeRootChild)
             {
                 foreach (INode node in root.GetSubNode())
                 {
-                    this.AddNode(item, node);
+                    this.AddNode(RootWnd, node);
                 }
             }
         }
