@@ -229,8 +229,8 @@ namespace ZwRibbonControls
                 parentItem = parent.Header;
             }
 
-            object o = item.Header;
-            object companionItem = null;
+            object header = item.Header;
+            object parentPanel = null;
             // A node without a tree-item parent is a root node, and only root nodes (and the roots
             // of partial files, whose Tag is their file) use the TowlineProperty pane with the
             // item's Tag.
@@ -244,13 +244,13 @@ namespace ZwRibbonControls
                 TowlineProperty.SetData(item.Tag);
                 WSTree.Visibility = Visibility.Hidden;
             }
-            else if (o is ZwRibbonElement && parentItem is ZwQuickAccessToolbarStandardItem2)
+            else if (header is ZwRibbonElement && parentItem is ZwQuickAccessToolbarStandardItem2)
             {
                 info.Visibility = Visibility.Hidden;
                 group.Visibility = Visibility.Hidden;
                 property.Visibility = Visibility.Visible;
 
-                property.SetData(o);
+                property.SetData(header);
 
                 img.Visibility = Visibility.Visible;
                 img.CommandsGroup = ID_Command.CommandsGroup;
@@ -259,7 +259,7 @@ namespace ZwRibbonControls
                 WSTree.Visibility = Visibility.Hidden;
                 
             }
-            else if (o is ZwRibbonPanelSource ||(companionItem = dataIsBeInPanel(item)) is ZwRibbonPanelSource)
+            else if (header is ZwRibbonPanelSource ||(parentPanel = dataIsBeInPanel(item)) is ZwRibbonPanelSource)
             {
                 info.Visibility = Visibility.Hidden;
                 TowlineProperty.Visibility = Visibility.Hidden;
@@ -267,29 +267,29 @@ namespace ZwRibbonControls
                 property.Visibility = Visibility.Visible;
                 img.Visibility = Visibility.Hidden;
                 WSTree.Visibility = Visibility.Hidden;
-                if (companionItem == null)
+                if (parentPanel == null)
                 {
-                    property.SetData(o);
-                    group.SetData(o);
+                    property.SetData(header);
+                    group.SetData(header);
                 }
                 else
                 {
-                    property.SetData(o);
-                    group.SetData(companionItem);
+                    property.SetData(header);
+                    group.SetData(parentPanel);
                 }
             }
-            else if (o is ZwQuickAccessToolbarStandardItem || o is ZwQuickAccessToolbar
+            else if (header is ZwQuickAccessToolbarStandardItem || header is ZwQuickAccessToolbar
                 || parentItem is ZwQuickAccessToolbar)
             {
                 info.Visibility = Visibility.Hidden;
                 group.Visibility = Visibility.Hidden;
                 property.Visibility = Visibility.Visible;
 
-                property.SetData(o);
+                property.SetData(header);
 
                 // Only ZwQuickAccessToolbarStandardItem2 entries get the image pane. Other entries
                 // leave img visible or hidden as before.
-                if (o is ZwQuickAccessToolbarStandardItem2)
+                if (header is ZwQuickAccessToolbarStandardItem2)
                 {
                     img.Visibility = Visibility.Visible;
                     img.CommandsGroup = ID_Command.CommandsGroup;
@@ -298,7 +298,7 @@ namespace ZwRibbonControls
                 TowlineProperty.Visibility = Visibility.Hidden;
                 WSTree.Visibility = Visibility.Hidden;
             }
-            else if (o is ZwRibbonTabSource)
+            else if (header is ZwRibbonTabSource)
             {
                 info.Visibility = Visibility.Hidden;
                 group.Visibility = Visibility.Hidden;
@@ -306,10 +306,10 @@ namespace ZwRibbonControls
                 img.Visibility = Visibility.Hidden;
                 property.Visibility = Visibility.Visible;
 
-                property.SetData(o);
+                property.SetData(header);
                 WSTree.Visibility = Visibility.Hidden;
             }
-            else if (o is string)
+            else if (header is string)
             {
                 info.Visibility = Visibility.Visible;
                 group.Visibility = Visibility.Hidden;
@@ -318,25 +318,25 @@ namespace ZwRibbonControls
                 TowlineProperty.Visibility = Visibility.Hidden;
                 WSTree.Visibility = Visibility.Hidden;
             }
-            else if (o is ZwWorkSpaceInfo)
+            else if (header is ZwWorkSpaceInfo)
             {
                 info.Visibility = Visibility.Hidden;
                 group.Visibility = Visibility.Hidden;
                 property.Visibility = Visibility.Visible;
                 img.Visibility = Visibility.Hidden;
                 TowlineProperty.Visibility = Visibility.Hidden;
-                property.SetData(o);
+                property.SetData(header);
 
                 WSTree.Visibility = Visibility.Visible;
                 // The workspace tree is refreshed only for the workspace whose UID matches the
                 // selected info (compared ignoring case), and only the first match is used.
                 if (m_pMainTree != null)
                 {
-                    ZwWorkSpaceInfo st = o as ZwWorkSpaceInfo;
+                    ZwWorkSpaceInfo wsInfo = header as ZwWorkSpaceInfo;
                     foreach (ICUIWorkSpace iws in m_pMainTree.GetWS())
                     {
                         ZwCUIWorkSpace pws = iws as ZwCUIWorkSpace;
-                        if (pws != null && 0 == string.Compare(st.UID, pws.m_WSInfo.UID, true))
+                        if (pws != null && 0 == string.Compare(wsInfo.UID, pws.m_WSInfo.UID, true))
                         {
                             Refresh(iws);
                             break;
