@@ -229,8 +229,8 @@ namespace ZwRibbonControls
             // Closes the drop-down before the colour event is raised.
             IsDropDownOpen = false;
 
-            Rectangle img = sender as Rectangle;
-            ComboBoxItem item = ZwWpfHelp.FindVisualParent<ComboBoxItem>(img);
+            Rectangle rect = sender as Rectangle;
+            ComboBoxItem item = ZwWpfHelp.FindVisualParent<ComboBoxItem>(rect);
             if (item == null)
                 return;
 
@@ -248,7 +248,7 @@ namespace ZwRibbonControls
 
             // Reads LayerColor after the handlers ran, so a colour chosen during the event shows
             // at once.
-            img.Fill = new SolidColorBrush(layer.LayerColor);
+            rect.Fill = new SolidColorBrush(layer.LayerColor);
 
             //假如当前选中的图层为要修改的则直接刷新并显示修改后的颜色内容
             if (this.SelectedIndex == iIndex)
@@ -266,8 +266,8 @@ namespace ZwRibbonControls
 
         public bool LayerStateCanBeChanged
         {
-            get { return bFlagChange; }
-            set { bFlagChange = value;}
+            get { return bStateCanBeChanged; }
+            set { bStateCanBeChanged = value;}
         }
 
         /// <summary>
@@ -278,6 +278,6 @@ namespace ZwRibbonControls
             get { return bChangingState;}
             set { bChangingState = value;}
         }
-        bool bFlagChange = true;
+        bool bStateCanBeChanged = true;
     }
 }
