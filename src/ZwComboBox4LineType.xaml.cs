@@ -28,9 +28,9 @@ namespace ZwRibbonControls
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             LineTypeInfo eventParam = new LineTypeInfo();
-            ZwWpfEventArgs e2 = new ZwWpfEventArgs(eventParam);
+            ZwWpfEventArgs updateArgs = new ZwWpfEventArgs(eventParam);
             base.IsDropDownOpen = false;
-            base.RaiseEvent(EnumEvent.DataUpdateEvent, e2);
+            base.RaiseEvent(EnumEvent.DataUpdateEvent, updateArgs);
             // Marked handled so the click does not bubble out of the popup.
             e.Handled = true;
         }
