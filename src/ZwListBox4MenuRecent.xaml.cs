@@ -138,7 +138,7 @@ namespace ZwRibbonControls
                                 // first file of its slot, so empty slots never show. Because the
                                 // result is sorted newest first, each heading lands just above its
                                 // run of files.
-                                Dictionary<int, int> ditem = new Dictionary<int, int>();
+                                Dictionary<int, int> dayCounts = new Dictionary<int, int>();
                                 // Slots 0 to 15 take resources 4 to 19 in order. The constructor
                                 // adds 20 strings, so these indexes must stay in step with that
                                 // list. Each format ends in "({0:d})" for the file count.
@@ -162,9 +162,9 @@ namespace ZwRibbonControls
                                 foreach (ZwFileInfo info in result)
                                 {
                                     int day = GetDayIndex(info);
-                                    if (!ditem.Keys.Contains(day))
+                                    if (!dayCounts.Keys.Contains(day))
                                     {
-                                        ditem.Add(day, 0);
+                                        dayCounts.Add(day, 0);
                                         switch (day)
                                         {
                                             case 0:
@@ -222,14 +222,14 @@ namespace ZwRibbonControls
                                                 break;
                                         }
                                     }
-                                    ditem[day]++;
+                                    dayCounts[day]++;
                                     this.Items.Add(info);
                                 }
                                 // Counts are known only after all files are placed, so the
                                 // headings are formatted in a second pass. Each separator is
                                 // formatted once per call, because the separators are created
                                 // fresh above.
-                                foreach (KeyValuePair<int, int> key in ditem)
+                                foreach (KeyValuePair<int, int> key in dayCounts)
                                 {
                                     switch (key.Key)
                                     {
@@ -304,16 +304,16 @@ namespace ZwRibbonControls
                             MenuFileSeparator sep;
                             this.Items.Clear();
                             int index = 0;
-                            foreach (var obj in resultEx)
+                            foreach (var typeGroup in resultEx)
                             {
                                 sep = new MenuFileSeparator();
                                 sep.Index = index++;
-                                // obj.Count() enumerates the group again. The query is lazy and is
+                                // typeGroup.Count() enumerates the group again. The query is lazy and is
                                 // stored in m_TypeGroup, so a later enumeration will re-evaluate
                                 // it against m_lstData as it is then.
-                                sep.TypeName = string.Format(GetResoucesString(obj.Key) + "({0:d})", obj.Count());
+                                sep.TypeName = string.Format(GetResoucesString(typeGroup.Key) + "({0:d})", typeGroup.Count());
                                 this.Items.Add(sep);
-                                foreach (ZwFileInfo info in obj)
+                                foreach (ZwFileInfo info in typeGroup)
                                 {
                                     this.Items.Add(info);
                                 }
