@@ -53,8 +53,8 @@ namespace ZwRibbonControls
 			{
 				// Distinct drops repeated macros within one group only, so a macro present in two
 				// groups can still appear twice.
-				IEnumerable<ZwMenuMacro> temp = g.Macros.Distinct();
-				IEnumerable<ZwMenuMacro> result = from r in temp
+				IEnumerable<ZwMenuMacro> distinctMacros = g.Macros.Distinct();
+				IEnumerable<ZwMenuMacro> result = from r in distinctMacros
 												  where (!string.IsNullOrEmpty(r.Macro.Name.sText) && !string.IsNullOrEmpty(r.Macro.Command)) &&
 												  (r.Macro.Name.sText.ToUpper().StartsWith(s.ToUpper()) || r.Macro.Command.ToUpper().StartsWith(s.ToUpper()) || r.Macro.Command.ToUpper().StartsWith("_" + s.ToUpper()) || r.Macro.Command.ToUpper().StartsWith("^C^C" + s.ToUpper()) || r.Macro.Command.ToUpper().StartsWith("^C^C_" + s.ToUpper()) || r.Macro.HelpString.sText.ToUpper().Contains(s.ToUpper()))
 												  orderby r.Macro.Name.sText ascending
