@@ -40,8 +40,8 @@ namespace ZwRibbonExample
             CuiRibbon ribbon = new CuiRibbon();
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal };
             AddButton(buttons, "Customize User Interface...", () => ShowCuiDialog(sData));
-            AddButton(buttons, "Black skin", () => ribbon.SETRibbonSkin(0));
-            AddButton(buttons, "Silver skin", () => ribbon.SETRibbonSkin(1));
+            AddButton(buttons, "Black skin", () => ribbon.SETRibbonSkin((int)CuiRibbon.SkinValues.BLACK_INI));
+            AddButton(buttons, "Silver skin", () => ribbon.SETRibbonSkin((int)CuiRibbon.SkinValues.SILVER_INI));
             AddButton(buttons, "Load EXTRA.CUIX", () => ribbon.LoadPartCuiMenu(sData + "EXTRA.CUIX"));
             AddButton(buttons, "Unload EXTRA.CUIX", () => ribbon.UnloadPartCuiMenu(sData + "EXTRA.CUIX"));
             DockPanel panel = new DockPanel();
