@@ -23,7 +23,7 @@ namespace ZwRibbonControls
         public event SelectedNodeChangeHandle SelectedNodeChangeEvent;
 
         /// <summary>
-        /// These constants are not used in the shown code, because the labels come from resources.
+        /// These constants are not used, because the labels come from resources.
         /// </summary>
         private const string STRING_WORKSPACE = "Workspace Contents";
         private const string STRING_CUSTOMWORKSPACE = "Customize Workspace";

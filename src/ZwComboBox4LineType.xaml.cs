@@ -37,7 +37,7 @@ namespace ZwRibbonControls
 
         private void Button_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            // Set on preview, before Click runs; nothing in the shown code clears it again.
+            // Set on preview, before Click runs; nothing clears it again.
             this.m_bIsEditButtonClicked = true;
         }
 
